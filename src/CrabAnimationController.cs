@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds the crab's attack-loop FSM event.
+/// </summary>
+public class CrabAnimationController : CharacterAnimationController
+{
+
+	public void InitiateAttackLoop()
+	{
+		fsm.SendEvent("AttackLoop");
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No behavior.
+/// </summary>
+public class MobileInput : MonoBehaviour 
+{
+}

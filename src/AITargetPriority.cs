@@ -211,13 +211,12 @@ public class TargetPriorityCompare : IComparer<AwarenessWorldUnitInfoObject>
 
     public int Compare(AwarenessWorldUnitInfoObject x, AwarenessWorldUnitInfoObject y)
     {
-        // bool.CompareTo puts false before true, so under an ascending sort non-visible units come
-        // first here, as do non-current ones in the next tie-break.
-        int compareResult = x.IsVisible.CompareTo(y.IsVisible);
+        // y before x, so visible units come first, then the current target in the next tie-break.
+        int compareResult = y.IsVisible.CompareTo(x.IsVisible);
 
         if (compareResult == 0)
         { // try to keep our previous target is at the top of the heap
-            compareResult  = (x==existTarget).CompareTo(y==existTarget);
+            compareResult  = (y==existTarget).CompareTo(x==existTarget);
             if(compareResult == 0)
             { // go by distance
                 // Final tie-break: nearer to aiTransform sorts first; distances are full 3D.

@@ -41,7 +41,7 @@ public class AlienwareLightTester : MonoBehaviour
 	{
 		if (AlienFX.isLoaded)
 		{
-			lights = AlienFX.GetLightsByPosition(AlienFXManagedWrapper.LFX_Position.All);
+			lights = AlienFX.GetLightsByPosition(AlienFXManagedWrapper.LFX_Position.LFX_ALL);
 
 			// Only the first light's colour seeds the fields; the others are assumed to match it.
 			color = lights[0].color;
@@ -117,7 +117,7 @@ public class AlienwareLightTester : MonoBehaviour
 		{
 			if (lights == null)
 			{
-				lights = AlienFX.GetLightsByPosition(AlienFXManagedWrapper.LFX_Position.All);
+				lights = AlienFX.GetLightsByPosition(AlienFXManagedWrapper.LFX_Position.LFX_ALL);
 			}
 
 			// Applies the same colour to every light.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TELRENIX;
 
 /// <summary>
 /// Follows the player by shifting a child transform inside the visible ground area, while this

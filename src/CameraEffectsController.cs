@@ -1,5 +1,4 @@
 using UnityEngine;
-using TELRENIX;
 
 /// <summary>
 /// Drives the twirl, motion blur and unused fade effects on the camera.

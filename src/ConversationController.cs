@@ -376,8 +376,11 @@ public class ConversationController
 				if(OnConversationComplete != null)
 					OnConversationComplete();
 
+				ConversationObject completedConvoObj = activeConvoObj;
 				if(activeConvoObj.OnComplete != null) activeConvoObj.OnComplete(activeConvoObj);
 				
+				// A link run by OnComplete may have started the next conversation; it stays active.
+				if(activeConvoObj != completedConvoObj) return;
 				activeConvoObj = null;
 				activeDialogEntryObj = null;
 				

@@ -143,10 +143,7 @@ public class DialogEntryObject:ConversationBaseObject{
 				startIndex=text.IndexOf('{');
 				if(startIndex>=0)
 				{
-					// This looks for the first '}' anywhere in the text, not the one after
-					// startIndex. A '}' that comes before the first '{' makes the length negative,
-					// and Substring throws.
-					endIndex=text.IndexOf('}');
+					endIndex=text.IndexOf('}', startIndex);
 				}
 				else
 				{
@@ -176,9 +173,9 @@ public class DialogEntryObject:ConversationBaseObject{
 						// The variable's ToString goes through GetValObject, so an unset variable
 						// logs an error and inserts its type's default value.
 						text=text.Substring(0, startIndex)+varObj.ToString()+text.Substring(endIndex+1, text.Length-endIndex-1);
-						if(isCapitalized && text.Length>0)
+						if(isCapitalized && text.Length>startIndex)
 						{
-							text=char.ToUpper(text[0])+text.Substring(1);
+							text=text.Substring(0, startIndex)+char.ToUpper(text[startIndex])+text.Substring(startIndex+1);
 						}
 						startIndex=0;
 						endIndex=0;

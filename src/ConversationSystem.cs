@@ -184,9 +184,7 @@ public class ConversationSystem : ParseSystem
 
     public void ParseTemplate()
     {
-        // The folder here is fixed rather than taken from loadedStoryType, so every story type
-        // reads its actors from the same template.
-        ParseTemplate(XML_TEMPLATE, ResourceLoader.LoadXMLFromResources(XML_TEMPLATE, "Data/RitaStory/Conversations"));
+        ParseTemplate(XML_TEMPLATE, ResourceLoader.LoadXMLFromResources(XML_TEMPLATE, RESOURCES_FOLDER_PATH + StoryManager.GetStoryFolderFromStoryType(loadedStoryType) + XML_FOLDER));
     }
 
     /// <summary>

@@ -636,6 +636,12 @@ public class GameLogic : MonoBehaviour
         uiManager.WorldUIOverlayManager.CloseDialog();
     }
 
+    // OnDialogBubbleClicked is a System.Action, which a method with an optional parameter does not fit.
+    private void DialogBubbleClicked()
+    {
+        DialogBubbleClicked(false);
+    }
+
     private void DialogBubbleClicked(bool bypassTimer = false)
     {
         // ReadyForButton is cleared on each accepted click, so clicks are ignored until the UI

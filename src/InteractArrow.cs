@@ -121,7 +121,7 @@ public class InteractArrow : WorldUIOverlayItem
 				if(attachedTo.IsInRange)
 				{
 					talkObject.gameObject.SetActive(false);
-					if(attachedTo.InteractionType == Interactable.InteractionTypes.TouchInteract)
+					if(attachedTo.InteractionType == Interactable.InteractionTypes.Interact)
 					{
 						interactObject.gameObject.SetActive(!isInvisible);
 						inspectObject.gameObject.SetActive(false);

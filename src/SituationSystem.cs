@@ -58,9 +58,11 @@ public class SituationSystem : ParseSystem {
 
 	//readonly
 	private readonly bool LOAD_SITUATIONS_ON_DEMAND_IN_EDITOR = true;
+	private StoryManager.StoryTypes loadedStoryType;
 
 	public SituationSystem(StoryManager.StoryTypes storyType)
 	{
+		loadedStoryType = storyType;
 		Parse(storyType);
 	}
 
@@ -103,7 +105,7 @@ public class SituationSystem : ParseSystem {
 	private void LoadAndParseSituationsOnTheFly(string situationID)
 	{
 		string fixedSituationID = situationID;
-		string singleXMLForSituation = ResourceLoader.LoadXMLFromResources(fixedSituationID, "Data/RitaStory/Situations");
+		string singleXMLForSituation = ResourceLoader.LoadXMLFromResources(fixedSituationID, RESOURCES_FOLDER_PATH + StoryManager.GetStoryFolderFromStoryType(loadedStoryType) + XML_FOLDER);
 		// This adds every situation found in that file, not only the one requested. A file that
 		// also holds an already-loaded id makes the Add in ParseData throw.
 		ParseData(singleXMLForSituation);
@@ -1055,7 +1057,7 @@ public class SituationSystem : ParseSystem {
 		} else if(type == "boolean"){
 			varType = VariableObject.VariableType.Boolean;
 		} else {
-			Debug.LogError("Unknown Situation Variable Type:" + val);
+			Debug.LogError("Unknown Situation Variable Type:" + type);
 		}
 		return new SituationVariableSituationActionObject(id, name, varType, val);
 	}
@@ -1337,10 +1339,10 @@ public class SituationSystem : ParseSystem {
 				tso.SetScaleZ(StringExtensions.ParseFloatInvariantCulture(attrVal));
 				break;
 			case "posLocal":
-				tso.SetPosLocal(attrVal.ToLower() == bool.TrueString.ToLower());
+				(tso ??= new TransformActionStorageObject()).SetPosLocal(attrVal.ToLower() == bool.TrueString.ToLower());
 				break;
 			case "rotLocal":
-				tso.SetRotLocal(attrVal.ToLower() == bool.TrueString.ToLower());
+				(tso ??= new TransformActionStorageObject()).SetRotLocal(attrVal.ToLower() == bool.TrueString.ToLower());
 				break;
 			case "relativeTo":
 				so.SetRelativeTo(attrVal);

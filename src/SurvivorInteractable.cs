@@ -1,5 +1,3 @@
-using Game;
-using Common;
 using UnityEngine;
 
 /// <summary>

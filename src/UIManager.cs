@@ -181,7 +181,7 @@ public class UIManager : MonoBehaviour {
 		closestInteractArrow = closest;
 
         
-        if(closestInteractArrow !=null && closestInteractArrow.IsInvisible && closestInteractArrow.AttachedTo.InteractionType == Interactable.InteractionTypes.TouchInteract)
+        if(closestInteractArrow !=null && closestInteractArrow.IsInvisible && closestInteractArrow.AttachedTo.InteractionType == Interactable.InteractionTypes.Interact)
 		{
 			shortestRange = Mathf.Infinity;
 			for(int i = 0; i < activeArrows.Count; i++)

@@ -129,7 +129,7 @@ public class WorldUIOverlayManager : MonoBehaviour
 
 				if (item as DialogBubble)
 				{
-					if (((DialogBubble)item).ForceOrientation == DialogEntryObject.BubbleOrientation.None)//If orientation is none then do the dynamic calc, otherwise use the orientation
+					if (((DialogBubble)item).ForceOrientation == DialogEntryObject.BubbleOrientation.Unset)//If orientation is unset then do the dynamic calc, otherwise use the orientation
 					{
 						//Top vs Below logic
 						if (itemColliderArea.yMin - 0.2f > uiCameraWorldBounds.yMin) //0.2f is the minimum height above a dialog to be considered "Above" rather than "Below" HACK ALERT

@@ -113,7 +113,7 @@ namespace Situations
 
 				if( surInteractable != null )
 				{
-					return convoController.GetConversationByGroupNameAndID( PrimarySituationObj.ConversationGroupName, convoController.GetNextConversationContainingSingleActorID( surInteractable.SurvivorController.ID, PrimarySituationObj.ConversationGroupName, act ) );
+					return convoController.GetConversationByGroupNameAndID( conversationGroupName, convoController.GetNextConversationContainingSingleActorID( surInteractable.SurvivorController.ID, conversationGroupName, act ) );
 				}
 
 				Debug.LogError( "Survivor Interactable Could not be found for " + nameToUse );
@@ -177,7 +177,7 @@ namespace Situations
 			}
 
 			// check survivor death flag
-			string capName = nameToUse.Substring( 0, 1 ).ToUpper() + nameToUse.Substring( 1, nameToUse.Length - 1 );
+			string capName = nameToUse == string.Empty ? nameToUse : nameToUse.Substring( 0, 1 ).ToUpper() + nameToUse.Substring( 1, nameToUse.Length - 1 );
 			// Only these five names have a "<Name>IsDead" variable; other targets rely on the
 			// Attackable check alone.
 			if( capName == "Steve" || capName == "George" || capName == "Teddy" || capName == "Jolene" || capName == "Garrett" )
@@ -205,7 +205,7 @@ namespace Situations
 				{
 					// Assigning first, then reading back through the survivor, makes convoObj
 					// match what the survivor now holds.
-					surInteractable.SetConveration( PrimarySituationObj.ConversationGroupName, convoController.GetNextConversationContainingSingleActorID( surInteractable.SurvivorController.ID, PrimarySituationObj.ConversationGroupName, act ), (wasSecondaryControllerSet && isSecondaryController) );
+					surInteractable.SetConveration( conversationGroupName, convoController.GetNextConversationContainingSingleActorID( surInteractable.SurvivorController.ID, conversationGroupName, act ), (wasSecondaryControllerSet && isSecondaryController) );
 					convoObj = convoController.GetConversationByGroupNameAndID( surInteractable.ConversationGroupName, surInteractable.ConversationID );
 					surInteractable.HasHadConversation = false;
 				}

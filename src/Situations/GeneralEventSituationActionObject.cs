@@ -70,9 +70,7 @@ namespace Situations
 				listenTarget = PrimarySituationObj.GetActionByID( actionIDToUse ) as SituationActionObjectWithEvents;
 				if( listenTarget == null )
 				{
-					// The log shows the unparsed ID, which can differ from the parsed ID actually
-					// looked up.
-					Debug.LogError("Listener could not be found based on id:"+ActionID );
+					Debug.LogError("Listener could not be found based on id:"+actionIDToUse );
 				}
 			}
 			else

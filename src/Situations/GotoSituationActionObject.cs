@@ -26,6 +26,7 @@ namespace Situations
         private float delay = 0f;
         private bool useArg1 = false;
         private bool isTimerRunning = false;
+        private string deferredArg1 = string.Empty;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="Situations.GotoSituationActionObject"/> class with a unique action ID.
@@ -146,6 +147,7 @@ namespace Situations
                         Debug.LogError("Can't link to " + situationLink + " yet, events and delays are still running in " + SituationController.currBaseSituation.ID + ". Attaching listener to OnAllEventsAndDelaysComplete");
                         // The listener is attached before the events are cleared, so the
                         // completion raised by the clear below can trigger the link.
+                        deferredArg1 = evaluatedArg1;
                         SituationController.currBaseSituation.OnAllEventsAndDelaysComplete +=DoSituationLink;
 
                         SituationController.currBaseSituation.EchoEventsAndDelays();
@@ -184,9 +186,8 @@ namespace Situations
             Debug.Log("Events have finished running, linking to " + situationLink);
             SituationController.currBaseSituation.OnAllEventsAndDelaysComplete -= DoSituationLink;
             bool clearEvents = false;
-            // Reads the raw arg1 field, not the evaluated value, so a macro in arg1 is not
-            // resolved on this deferred path.
-            if (arg1.ToLower() == "true")
+            // Uses arg1 as evaluated when the link was deferred, as the immediate path does.
+            if (deferredArg1.ToLower() == "true")
             {
                 clearEvents = true;
             }

@@ -43,7 +43,7 @@ namespace Situations
             while (outputStr.Contains("{"))
             {
                 int firstBrace = outputStr.IndexOf("{");
-                int closeBrace = outputStr.IndexOf("}");
+                int closeBrace = outputStr.IndexOf("}", firstBrace);
 
                 if (closeBrace == -1)
                 {
@@ -89,7 +89,7 @@ namespace Situations
 
                 if (!foundTarget)
                     Debug.LogError("{Module: " + ModuleObj.ID + ", Action:" + ModuleObj.Actions.IndexOf(this) + "} Couldn't find '" + substr + "' as either a Local Variable in " + SituationController.currBaseSituation.ID + " or as a regular variable -> " + input);
-                else if (capitalize)
+                else if (capitalize && replacement != string.Empty)
                 {
                     replacement = Char.ToUpper(replacement[0]) + replacement.Substring(1);
 

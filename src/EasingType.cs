@@ -1,0 +1,7 @@
+/// <summary>
+/// The curves Easing knows.
+/// </summary>
+public enum EasingType
+{
+	Sine
+}

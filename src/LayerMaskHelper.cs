@@ -1,0 +1,15 @@
+/// <summary>
+/// Builds layer bit masks.
+/// </summary>
+public static class LayerMaskHelper
+{
+	public static int OnlyIncluding(params int[] layers)
+	{
+		int mask = 0;
+		for (int i = 0; i < layers.Length; i++)
+		{
+			mask |= 1 << layers[i];
+		}
+		return mask;
+	}
+}

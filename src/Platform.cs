@@ -1,0 +1,6 @@
+public enum Platform
+{
+	Standalone,
+	iOS,
+	Android
+}

@@ -1,0 +1,22 @@
+// Stand-in for SmoothMoves' AnimationStateSM: the play state of one clip.
+namespace SmoothMoves
+{
+	public class AnimationStateSM
+	{
+		internal BoneAnimationClip clip;
+		internal bool enabled;
+
+		public float speed = 1f;
+		public float time;
+
+		public string name
+		{
+			get { return clip.name; }
+		}
+
+		public float length
+		{
+			get { return clip.length; }
+		}
+	}
+}

@@ -13,6 +13,7 @@ namespace Play
 			PlayerLoop.RegisterScene("Summary", SummarySceneBuilder.Build);
 			PlayerLoop.RegisterScene("Credits", CreditsSceneBuilder.Build);
 			GamePrefabs.Register();
+			MainMenuPrefabs.Register();
 		}
 	}
 }

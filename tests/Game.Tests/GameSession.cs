@@ -25,6 +25,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
 			PlayerLoop.Reset();
 			SettingsManager.ClearLoadedSettings();
+			AchievementManager.Clear();
+			QualityManager.Clear();
 			PlayerLoop.Logged += Log.Add;
 			Scenes.Register();
 			if (loadFirstScene)

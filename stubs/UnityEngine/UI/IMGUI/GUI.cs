@@ -19,6 +19,7 @@ namespace UnityEngine
 		public static bool enabled { get; set; } = true;
 		public static bool changed { get; set; }
 		public static int depth { get; set; }
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
 		public static GUISkin skin
 		{
@@ -40,6 +41,7 @@ namespace UnityEngine
 			contentColor = Color.white;
 			enabled = true;
 			changed = false;
+			matrix = Matrix4x4.identity;
 		}
 
 		internal static void Record(string kind, string text, string value, Rect local)

@@ -158,6 +158,8 @@ public class NewspaperClippingController : MonoBehaviour
             // rather than GameLogic's.
             storyType = StoryManager.GetStoryTypeFromVariableSystem();
         }
+        // The infographic shows the same story as the clippings.
+        infographicBuilder.SetStoryType(storyType);
             
 
         //Load Data and all Situations

@@ -27,6 +27,7 @@ namespace Game.Tests
 			SettingsManager.ClearLoadedSettings();
 			AchievementManager.Clear();
 			QualityManager.Clear();
+			GameLogic.newspaperClippingEndingCapture = null;
 			PlayerLoop.Logged += Log.Add;
 			Scenes.Register();
 			if (loadFirstScene)

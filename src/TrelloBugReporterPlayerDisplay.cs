@@ -234,7 +234,12 @@ public class TrelloBugReporterPlayerDisplay : MonoBehaviour
         failureUploadMessageLabel.gameObject.SetActive(true);
         // The failure label stays up for 2 seconds before returning to the form. isSending is
         // reset last, so Escape and Close stay blocked during the wait.
-        yield return new WaitForSeconds(2.0f);
+        // The panel keeps the game paused (time scale 0), so the wait counts real time.
+        float failureShownTime = Time.realtimeSinceStartup;
+        while (Time.realtimeSinceStartup - failureShownTime < 2.0f)
+        {
+            yield return null;
+        }
         HideSendingScreen();
         errorMessage.text = errorMessageStr;
         errorMessage.gameObject.SetActive(true);

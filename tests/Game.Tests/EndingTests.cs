@@ -19,6 +19,13 @@ namespace Game.Tests
 			return output.Split("scene: ", StringSplitOptions.RemoveEmptyEntries);
 		}
 
+		private static string Survivors()
+		{
+			return string.Join(" | ", GameObject.Find("Survivors").GetComponentsInChildren<SmoothMoves.BoneAnimation>().Select(b => b.GetComponent<Renderer>().material.name
+				+ string.Concat(b.swappedTextures.OrderBy(p => p.Key).Select(p => " " + p.Key + ">" + p.Value))
+				+ (b.GetComponent<CharacterAnimationController>().IsInjured ? " injured" : "")));
+		}
+
 		private static int Count(string shown, string text)
 		{
 			return shown.Split(text).Length - 1;
@@ -112,18 +119,24 @@ namespace Game.Tests
 		{
 			using (GameSession s = new GameSession(false))
 			{
-				File.WriteAllText(Path.Combine(s.DataPath, "DyscourseSettings.xml"), "<SettingData><SavedSettings>"
+				File.WriteAllText(GameSession.SettingsFile, "<SettingData><SavedSettings>"
 					+ "<SettingState key=\"mainStoryCompleted\" valueTypeStr=\"System.Boolean\" value=\"True\"/></SavedSettings></SettingData>");
 				string day2 = "<SaveVariableState name=\"ActiveStoryIndex\" value=\"0\"/><SaveVariableState name=\"DayNum\" value=\"2\"/>"
-					+ "<SaveVariableState name=\"ActiveSituationName\" value=\"day2_start\"/>";
+					+ "<SaveVariableState name=\"ActiveSituationName\" value=\"day2_start\"/><SaveVariableState name=\"JoleneIsDead\" value=\"True\"/>";
 				File.WriteAllText(Path.Combine(s.DataPath, "RitaStorySave.xml"), "<SaveData><SavedVariables>" + day2.Replace("day2_start", "Summary")
 					+ "</SavedVariables><SavedDays><SaveDayStartVariableState dayNum=\"2\"><SavedVariables>" + day2
 					+ "</SavedVariables></SaveDayStartVariableState></SavedDays></SaveData>");
 				PlayerLoop.LoadFirstScene();
 				string toDayRewind = "press DownArrow\npress DownArrow\npress DownArrow\npress Return\nwait 1\n";
 				// Right past the last day and Left past the first change nothing; Escape goes back to the passports.
-				string[] shown = Screens(s.Run("wait 4\npress Return\nwait 1\n" + toDayRewind + "press RightArrow\nwait 0.5\nscreen\n"
-					+ "press LeftArrow\npress LeftArrow\nwait 0.5\nscreen\npress Escape\nwait 1\nscreen\n" + toDayRewind
+				string shownDays = s.Run("wait 4\npress Return\nwait 1\n" + toDayRewind + "press RightArrow\nwait 0.5\nscreen\n");
+				// Each day's survivors: alive or dead (the material), the textures their injuries or death swap, and injured.
+				Assert.Equal("Rita (Instance) | George (Instance) george_leg_left_default>george_leg_left_bandaged injured"
+					+ " | Jolene_DeadTransparent jolene_eyes_normal>jolene_eyes_dead | Steve (Instance) | Teddy (Instance) | Garrett (Instance)", Survivors());
+				shownDays += s.Run("press LeftArrow\npress LeftArrow\nwait 0.5\nscreen\n");
+				Assert.Equal("Rita (Instance) | George (Instance) george_head_default>george_head_bruised injured"
+					+ " | Jolene (Instance) jolene_eyes_normal>jolene_eyes_normal_1 | Steve (Instance) | Teddy (Instance) | Garrett (Instance)", Survivors());
+				string[] shown = Screens(shownDays + s.Run("press Escape\nwait 1\nscreen\n" + toDayRewind
 					+ "press LeftArrow\nwait 0.5\npress Return\nwait 0.5\nscreen\npress LeftArrow\npress Return\nwait 3\nscreen"));
 				Assert.Contains("selected: DayNumButton2", shown[0]);
 				Assert.Contains("selected: DayNumButton1", shown[1]);

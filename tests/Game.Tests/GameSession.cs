@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Play;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,12 @@ namespace Game.Tests
 			{
 				PlayerLoop.LoadFirstScene();
 			}
+		}
+
+		/// <summary>Where the game keeps its settings file, as SettingsManager names it.</summary>
+		public static string SettingsFile
+		{
+			get { return (string)typeof(SettingsManager).GetMethod("GetFilePath", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null); }
 		}
 
 		/// <summary>Runs the start's commands, one a line, and returns what they printed.</summary>

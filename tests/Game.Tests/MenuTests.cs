@@ -18,14 +18,9 @@ namespace Game.Tests
 			return output.Split("scene: ", StringSplitOptions.RemoveEmptyEntries);
 		}
 
-		private static string Settings(GameSession s)
-		{
-			return Path.Combine(s.DataPath, "DyscourseSettings.xml");
-		}
-
 		private static void WriteSettings(GameSession s, string saved, string achievements = "")
 		{
-			File.WriteAllText(Settings(s), "<SettingData><SavedSettings>" + saved + "</SavedSettings><SavedAchievementsSettings>"
+			File.WriteAllText(GameSession.SettingsFile, "<SettingData><SavedSettings>" + saved + "</SavedSettings><SavedAchievementsSettings>"
 				+ achievements + "</SavedAchievementsSettings></SettingData>");
 		}
 
@@ -116,7 +111,7 @@ namespace Game.Tests
 				// Right at the top volume changes nothing; left lowers it.
 				s.Run(Intro + ToOptions + "press Return\nwait 1\npress RightArrow\npress LeftArrow\npress LeftArrow\n"
 					+ "press DownArrow\npress LeftArrow\npress DownArrow\npress LeftArrow\npress Escape\nwait 1");
-				saved = File.ReadAllText(Settings(s));
+				saved = File.ReadAllText(GameSession.SettingsFile);
 				Assert.Contains(Setting("musicVol", "Int32", "8").Replace("\"/>", "\" />"), saved);
 				Assert.Contains(Setting("sfxVol", "Int32", "9").Replace("\"/>", "\" />"), saved);
 				Assert.Contains(Setting("murmursEnabled", "Boolean", "False").Replace("\"/>", "\" />"), saved);
@@ -126,7 +121,7 @@ namespace Game.Tests
 			}
 			using (GameSession s = new GameSession(false))
 			{
-				File.WriteAllText(Settings(s), saved);
+				File.WriteAllText(GameSession.SettingsFile, saved);
 				PlayerLoop.LoadFirstScene();
 				string shown = s.Run(Intro + ToOptions + "press Return\nwait 1\nscreen");
 				Assert.Contains("text MusicVolumeValue: 8", shown);
@@ -225,7 +220,7 @@ namespace Game.Tests
 				Assert.DoesNotContain("Backer badge", shown[0]);
 				Assert.Contains("text DayRewind: DayRewind", shown[1]);
 				Assert.Contains("text Badge: Backer badge", shown[1]);
-				string saved = File.ReadAllText(Settings(s));
+				string saved = File.ReadAllText(GameSession.SettingsFile);
 				Assert.Contains("key=\"badgeUnlocked\" valueTypeStr=\"System.Boolean\" value=\"True\"", saved);
 				Assert.Contains("key=\"mainStoryCompleted\" valueTypeStr=\"System.Boolean\" value=\"True\"", saved);
 			}

@@ -7,11 +7,6 @@ namespace Game.Tests
 {
 	public class SettingsTests
 	{
-		private static string SettingsFile(GameSession session)
-		{
-			return Path.Combine(session.DataPath, "DyscourseSettings.xml");
-		}
-
 		[Fact]
 		public void SettingsAreWrittenToTheFileAndReadBack()
 		{
@@ -42,7 +37,7 @@ namespace Game.Tests
 		{
 			using (GameSession session = new GameSession(false))
 			{
-				File.WriteAllText(SettingsFile(session), "<SettingData><SavedSettings>"
+				File.WriteAllText(GameSession.SettingsFile, "<SettingData><SavedSettings>"
 					+ "<SettingState key=\"musicVol\" valueTypeStr=\"System.Int32\" value=\"loud\" />"
 					+ "<SettingState key=\"sfxVol\" valueTypeStr=\"System.Single\" value=\"2.5\" />"
 					+ "<SettingState key=\"resolution\" valueTypeStr=\"System.String\" value=\"wide\" />"
@@ -56,7 +51,7 @@ namespace Game.Tests
 				Assert.Equal(Screen.currentResolution.width, settings.GetResolution(new Resolution { width = 1, height = 1 }).width);
 				Assert.Equal(AchievementObject.StateTypes.Unknown, settings.GetAchievementStateByID("first"));
 
-				File.WriteAllText(SettingsFile(session), "not xml");
+				File.WriteAllText(GameSession.SettingsFile, "not xml");
 				SettingsManager.Load();
 				Assert.Equal(10, SettingsManager.Settings.GetMusicVolume());
 				Assert.Contains(session.Log, line => line.Contains("Unable to load/deserialize settings data"));
@@ -70,7 +65,7 @@ namespace Game.Tests
 			{
 				SettingsManager.LoadIfNotLoaded();
 				SettingsManager.SaveIfDirty();
-				Assert.False(File.Exists(SettingsFile(session)));
+				Assert.False(File.Exists(GameSession.SettingsFile));
 			}
 		}
 

@@ -398,6 +398,9 @@ public class DayRewindScreen : MenuScreen
 		bool isDead = false;
 		foreach (InjuryController ic in injuryControllers)
 		{
+			// Eyes that a later day's death swapped are put back before this day's injuries.
+			ic.CharacterAnimationController.BoneAnimation.SwapTexture(
+					ic.NpcName, ic.NpcName.ToLower() + "_eyes_normal", ic.NpcName, ic.NpcName.ToLower() + "_eyes_normal");
 			ic.InternalForceInjuries();
 			
 			varObj = GlobalStorage.Instance.WorldData.VariableSystem.GetVariableByIndex(

@@ -101,8 +101,15 @@ namespace Play
 			msm.creditsController = scroller;
 			BuildAchievements(achievements.transform);
 
-			dayRewind.Set("survivorContainer", Obj("Survivors", dayRewind.transform).transform)
-				.Set("deadTransparentSurvivorsMats", new System.Collections.Generic.List<Material>());
+			// A container a survivor, named after its actor; a dead one is drawn with the material whose name starts with its own.
+			Transform survivors = Obj("Survivors", dayRewind.transform).transform;
+			System.Collections.Generic.List<Material> deadMats = new System.Collections.Generic.List<Material>();
+			foreach (string name in new[] { "Rita", "George", "Jolene", "Steve", "Teddy", "Garrett" })
+			{
+				Obj(name, survivors);
+				deadMats.Add(Resources.Load<Material>("MainMenu/" + name + "_DeadTransparent"));
+			}
+			dayRewind.Set("survivorContainer", survivors).Set("deadTransparentSurvivorsMats", deadMats);
 			dayRewind.dayNumGroup = Obj("DayNumGroup", dayRewind.transform).transform;
 			dayRewind.dayNumButton = Resources.Load<GameObject>(MainMenuPrefabs.DayNumButton);
 			dayRewind.locationImage = Add<Image>("Location", dayRewind.transform);

@@ -122,7 +122,8 @@ namespace Game.Tests
 				File.WriteAllText(GameSession.SettingsFile, "<SettingData><SavedSettings>"
 					+ "<SettingState key=\"mainStoryCompleted\" valueTypeStr=\"System.Boolean\" value=\"True\"/></SavedSettings></SettingData>");
 				string day2 = "<SaveVariableState name=\"ActiveStoryIndex\" value=\"0\"/><SaveVariableState name=\"DayNum\" value=\"2\"/>"
-					+ "<SaveVariableState name=\"ActiveSituationName\" value=\"day2_start\"/><SaveVariableState name=\"JoleneIsDead\" value=\"True\"/>";
+					+ "<SaveVariableState name=\"ActiveSituationName\" value=\"day2_start\"/><SaveVariableState name=\"JoleneIsDead\" value=\"True\"/>"
+					+ "<SaveVariableState name=\"SteveIsDead\" value=\"True\"/>";
 				File.WriteAllText(Path.Combine(s.DataPath, "RitaStorySave.xml"), "<SaveData><SavedVariables>" + day2.Replace("day2_start", "Summary")
 					+ "</SavedVariables><SavedDays><SaveDayStartVariableState dayNum=\"2\"><SavedVariables>" + day2
 					+ "</SavedVariables></SaveDayStartVariableState></SavedDays></SaveData>");
@@ -132,7 +133,7 @@ namespace Game.Tests
 				string shownDays = s.Run("wait 4\npress Return\nwait 1\n" + toDayRewind + "press RightArrow\nwait 0.5\nscreen\n");
 				// Each day's survivors: alive or dead (the material), the textures their injuries or death swap, and injured.
 				Assert.Equal("Rita (Instance) | George (Instance) george_leg_left_default>george_leg_left_bandaged injured"
-					+ " | Jolene_DeadTransparent jolene_eyes_normal>jolene_eyes_dead | Steve (Instance) | Teddy (Instance) | Garrett (Instance)", Survivors());
+					+ " | Jolene_DeadTransparent jolene_eyes_normal>jolene_eyes_dead | Steve_DeadTransparent steve_eyes_normal>steve_eyes_dead | Teddy (Instance) | Garrett (Instance)", Survivors());
 				shownDays += s.Run("press LeftArrow\npress LeftArrow\nwait 0.5\nscreen\n");
 				Assert.Equal("Rita (Instance) | George (Instance) george_head_default>george_head_bruised injured"
 					+ " | Jolene (Instance) jolene_eyes_normal>jolene_eyes_normal_1 | Steve (Instance) | Teddy (Instance) | Garrett (Instance)", Survivors());

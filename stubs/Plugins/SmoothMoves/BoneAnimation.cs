@@ -1,5 +1,5 @@
 // Stand-in for SmoothMoves' BoneAnimation: plays its clips by name, advances them each frame and fires each
-// user trigger once per loop at its time. The start fills `clips`; Awake also lists them on the object's Animation.
+// user trigger once per loop at its time; keeps which texture each swap shows. The start fills `clips`; Awake also lists them on the object's Animation.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -105,13 +105,32 @@ namespace SmoothMoves
 			userTriggerDelegates -= userTriggerDelegate;
 		}
 
-		// Swaps and restores only change what is drawn.
+		// What is drawn in place of each swapped texture (texture name → new texture name); the host reads it.
+		public Dictionary<string, string> swappedTextures = new Dictionary<string, string>();
+
+		// Swapping a texture back to itself shows the original again.
 		public void SwapTexture(string atlasName, string textureName, string newAtlasName, string newTextureName)
 		{
+			if (atlasName == newAtlasName && textureName == newTextureName)
+			{
+				swappedTextures.Remove(textureName);
+			}
+			else
+			{
+				swappedTextures[textureName] = newTextureName;
+			}
 		}
 
+		// The textures are named "<actor>_<bone>_<variant>" in lower case, so a bone shows those holding its name.
 		public void RestoreBoneTexture(string boneName)
 		{
+			foreach (string textureName in new List<string>(swappedTextures.Keys))
+			{
+				if (textureName.Contains(boneName.ToLower()))
+				{
+					swappedTextures.Remove(textureName);
+				}
+			}
 		}
 
 		void Update()

@@ -75,44 +75,55 @@ namespace Play
 			return seconds;
 		}
 
-		private void Press(string key)
+		// Keys joined by '+' go down in the same frame, e.g. LeftShift+Escape.
+		private void Press(string keys)
 		{
-			KeyCode code;
-			if (Enum.TryParse(key, true, out code))
+			foreach (string key in keys.Split('+'))
 			{
-				PlayerLoop.PressKey(code);
-			}
-			else if (!InControl.InputManager.SimulatePress(key))
-			{
-				output.WriteLine("Unknown key: " + key);
-				return;
+				KeyCode code;
+				if (Enum.TryParse(key, true, out code))
+				{
+					PlayerLoop.PressKey(code);
+				}
+				else if (!InControl.InputManager.SimulatePress(key))
+				{
+					output.WriteLine("Unknown key: " + key);
+					return;
+				}
 			}
 			// The frame the key goes down, and the frame it comes up again.
 			PlayerLoop.Frame();
 			PlayerLoop.Frame();
 		}
 
-		private void Hold(string key, float seconds)
+		// Holds or lets go of a key or InControl control; false if there is none of that name.
+		private static bool HoldOne(string key, bool down)
 		{
 			KeyCode code;
-			bool isKey = Enum.TryParse(key, true, out code);
-			if (isKey)
+			if (Enum.TryParse(key, true, out code))
 			{
-				PlayerLoop.HoldKey(code, true);
+				PlayerLoop.HoldKey(code, down);
+				return true;
 			}
-			else if (!InControl.InputManager.SetControlValue(key, 1f))
+			return InControl.InputManager.SetControlValue(key, down ? 1f : 0f);
+		}
+
+		// Keys joined by '+' are held together.
+		private void Hold(string keys, float seconds)
+		{
+			string[] names = keys.Split('+');
+			foreach (string key in names)
 			{
-				output.WriteLine("Unknown key: " + key);
-				return;
+				if (!HoldOne(key, true))
+				{
+					output.WriteLine("Unknown key: " + key);
+					return;
+				}
 			}
 			PlayerLoop.RunSeconds(seconds);
-			if (isKey)
+			foreach (string key in names)
 			{
-				PlayerLoop.HoldKey(code, false);
-			}
-			else
-			{
-				InControl.InputManager.SetControlValue(key, 0f);
+				HoldOne(key, false);
 			}
 			PlayerLoop.Frame();
 		}

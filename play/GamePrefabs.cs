@@ -12,6 +12,9 @@ namespace Play
 		// GameLogic's npcPrefab and WorldUIOverlayManager's interactArrowPrefab, which the Game scene links.
 		public const string SurvivorPath = "Prefabs/SurvivorNPC";
 		public const string InteractArrowPath = "Prefabs/UI/InteractArrow";
+		// The level's boar model and the meat it gives when looted, which the Game scene links.
+		public const string BoarPath = "Prefabs/Animals/Boar";
+		public const string MeatPath = "Prefabs/Items/MeatItem";
 
 		static readonly string[] Survivors = { "Rita", "George", "Jolene", "Steve", "Teddy", "Garrett" };
 
@@ -31,9 +34,12 @@ namespace Play
 			PlayerLoop.RegisterPrefab(InteractArrowPath, InteractArrow);
 			foreach (string name in Survivors)
 			{
-				PlayerLoop.RegisterPrefab("Prefabs/Survivors/" + name, () => Model(name));
+				PlayerLoop.RegisterPrefab("Prefabs/Survivors/" + name, () => Model<SurvivorAnimationController>(name));
 			}
+			PlayerLoop.RegisterPrefab(BoarPath, () => Model<BoarAnimationController>("Boar"));
+			PlayerLoop.RegisterPrefab(MeatPath, () => Obj("MeatItem").AddComponent<PickupableItem>().Set("physicsColliders", new Collider[0]).gameObject);
 			PlayerLoop.RegisterPrefab("Prefabs/Weapons/MetalDetectorWeapon", MetalDetector);
+			PlayerLoop.RegisterPrefab("Prefabs/Weapons/SpearWeapon", Spear);
 			PlayerLoop.RegisterPrefab("Prefabs/Items/DroppedItem", DroppedItem);
 		}
 
@@ -44,6 +50,10 @@ namespace Play
 			BoxCollider body = root.AddComponent<BoxCollider>();
 			body.center = new Vector3(0f, 1f, 0f);
 			body.size = new Vector3(0.6f, 2f, 0.4f);
+			// The player walks with it once its body collider is off, and it is what a trigger area feels.
+			CharacterController walker = root.AddComponent<CharacterController>();
+			walker.center = body.center;
+			walker.radius = 0.3f;
 			root.AddComponent<NavMeshAgent>().speed = 2f;
 			NavMeshObstacle obstacle = root.AddComponent<NavMeshObstacle>();
 			Transform focusContainer = Obj("FocusContainer", root.transform).transform;
@@ -73,10 +83,12 @@ namespace Play
 			return root;
 		}
 
-		// A survivor's look: its animation controller, FSM and bone animation, and the mount points SurvivorController finds by name.
-		static GameObject Model(string name)
+		// A survivor's or animal's look: its animation controller, FSM and bone animation, and the mount points SurvivorController finds by name.
+		static GameObject Model<T>(string name) where T : CharacterAnimationController
 		{
 			GameObject root = Obj(name);
+			// Its material is named after the model, as the day rewind screen finds a survivor's by name.
+			root.AddComponent<MeshRenderer>().sharedMaterial = Resources.Load<Material>("Models/" + name);
 			BoneAnimation bones = root.AddComponent<BoneAnimation>();
 			bones.clips = new List<BoneAnimationClip>
 			{
@@ -105,8 +117,8 @@ namespace Play
 			{
 				fsm.eventClips.Add(new PlayMakerFSM.EventClip { eventName = EventClips[i, 0], clipName = name + "_" + EventClips[i, 1] });
 			}
-			root.AddComponent<SurvivorAnimationController>().fsm = fsm;
-			root.GetComponent<SurvivorAnimationController>().Set("boneAnimation", bones);
+			root.AddComponent<T>().fsm = fsm;
+			root.GetComponent<T>().Set("boneAnimation", bones);
 			Obj("weaponMountPointAttack", root.transform);
 			Obj("weaponMountPointDefault", root.transform);
 			Obj("handMountPoint", root.transform);
@@ -132,6 +144,17 @@ namespace Play
 			weapon.Set("displayName", "Metal Detector");
 			weapon.beepParticle = Add<ParticleSystem>("Beep", root.transform);
 			weapon.detectParticle = Add<ParticleSystem>("Detect", root.transform);
+			root.AddComponent<PickupableItem>().Set("physicsColliders", new Collider[0]);
+			return root;
+		}
+
+		// Rita's weapon in the story data: it is thrown as a projectile and lies on the ground as a pickup.
+		static GameObject Spear()
+		{
+			GameObject root = Obj("SpearWeapon");
+			root.AddComponent<UniqueWorldElement>().Set("isManualListInclusion", true);
+			root.AddComponent<Weapon>().Set("id", "Spear").Set("displayName", "Spear");
+			root.AddComponent<Projectile>().enabled = false;
 			root.AddComponent<PickupableItem>().Set("physicsColliders", new Collider[0]);
 			return root;
 		}

@@ -64,9 +64,8 @@ public class DayNightCycleController : MonoBehaviour {
 
 	void SampleNewTime()
 	{
-		// The clip time is in hours. Seconds are divided by 6000, not 3600, so 30 seconds adds
-		// 0.005 of an hour.
-		float time = GameTimeManager.GameTimeElapsed.Hours + GameTimeManager.GameTimeElapsed.Minutes / 60f + GameTimeManager.GameTimeElapsed.Seconds / 6000f;
+		// The clip time is in hours.
+		float time = GameTimeManager.GameTimeElapsed.Hours + GameTimeManager.GameTimeElapsed.Minutes / 60f + GameTimeManager.GameTimeElapsed.Seconds / 3600f;
 		lightAnimation[lightAnimation.clip.name].time = time;
 		
 		if(!lightAnimation.isPlaying)
@@ -104,7 +103,7 @@ public class DayNightCycleController : MonoBehaviour {
 			}
 		}
 		
-		float elapsedHours = GameTimeManager.GameTimeElapsed.Hours + GameTimeManager.GameTimeElapsed.Minutes / 60f + GameTimeManager.GameTimeElapsed.Seconds / 6000f;
+		float elapsedHours = GameTimeManager.GameTimeElapsed.Hours + GameTimeManager.GameTimeElapsed.Minutes / 60f + GameTimeManager.GameTimeElapsed.Seconds / 3600f;
 		// Day lighting runs for hours strictly between 5 and 15; it only chooses the rain or storm
 		// fog colour.
 		useDayLighting = (elapsedHours > 5 && elapsedHours < 15);
@@ -231,7 +230,7 @@ public class DayNightCycleController : MonoBehaviour {
 	{
         float intensity = startingIntensity;
 
-		float time = GameTimeManager.GameTimeElapsed.Hours + GameTimeManager.GameTimeElapsed.Minutes / 60f + GameTimeManager.GameTimeElapsed.Seconds / 6000f;
+		float time = GameTimeManager.GameTimeElapsed.Hours + GameTimeManager.GameTimeElapsed.Minutes / 60f + GameTimeManager.GameTimeElapsed.Seconds / 3600f;
 
         // Outside 5 to 16 hours the factor is 1. From 5 to 8 and 13 to 16 it is 0.6, and in
         // between it is lowestLightVal. The final result is multiplied by startingIntensity, so

@@ -25,7 +25,7 @@ namespace Play
 			sounds.bubbleClose = Clip("bubbleClose");
 			sounds.pickupItem = Clip("pickupItem");
 			sounds.slowMoEnter = Clip("slowMoEnter");
-			sounds.namedClips = new[] { Clip("detectorTeddyBeeps") };
+			sounds.namedClips = new[] { Clip("detectorTeddyBeeps"), AudioClip.Create("mastCreak", 88200, 1, 44100, false) };
 			MenuSounds menuSounds = audio.AddComponent<MenuSounds>();
 			menuSounds.menuClick = Clip("menuClick");
 			menuSounds.menuBack = Clip("menuBack");
@@ -65,6 +65,7 @@ namespace Play
 			logic.pauseScreenManager = pause;
 			logic.Set("uiCam", uiCamera.GetComponent<tk2dUICamera>())
 				.Set("survivorContainer", survivors)
+				.Set("survivorFrozenMaterials", new System.Collections.Generic.List<Material> { Resources.Load<Material>("Materials/mastFrozen") })
 				.Set("weatherManager", weather)
 				.Set("eventSystem", eventSystem);
 
@@ -80,8 +81,9 @@ namespace Play
 		static CameraController CameraRig(Transform container)
 		{
 			CameraController rig = Add<CameraController>("MainCameraRig", container);
-			rig.transform.position = new Vector3(30f, 6f, -10f);
-			rig.transform.eulerAngles = new Vector3(25f, 0f, 0f);
+			// Looking down steeply enough that the view's top edge meets the ground: the player's bounds are its ground area.
+			rig.transform.position = new Vector3(30f, 10f, -8f);
+			rig.transform.eulerAngles = new Vector3(55f, 0f, 0f);
 			rig.gameObject.AddComponent<UniqueWorldElement>().Set("isManualListInclusion", true);
 			Transform shift = Obj("Shift", rig.transform).transform;
 			GameObject cam = Obj("MainCamera", shift);
@@ -115,6 +117,7 @@ namespace Play
 			Animation flashes = weather.lightningLight.gameObject.AddComponent<Animation>();
 			flashes.AddClip(new AnimationClip { name = "rain_lightning", length = 0.5f }, "rain_lightning");
 			flashes.AddClip(new AnimationClip { name = "storm_lightning", length = 0.5f }, "storm_lightning");
+			weather.lightningLight.gameObject.AddComponent<LightFlicker>();
 			weather.lightningLight.gameObject.SetActive(false);
 			weather.rainLoopingAudioClip = Clip("rainLoop");
 			weather.stormLoopingAudioClip = Clip("stormLoop");
@@ -134,6 +137,32 @@ namespace Play
 			{
 				new Vector3(-2f, 0f, -2f), new Vector3(2f, 0f, -2f), new Vector3(2f, 0f, 2f), new Vector3(-2f, 0f, 2f)
 			});
+			GameWorldBuilder.Build(world.transform);
+			Wreck(world.transform);
+		}
+
+		// Day 2's wreck east of the spring: an area to walk into, its mast (its mesh is the child the frozen
+		// material goes on) and a chest that falls out of it, hidden and closed until then; and the camp's torch.
+		static void Wreck(Transform world)
+		{
+			GameObject wreck = Obj("Wreck", world);
+			wreck.transform.position = new Vector3(42f, 0f, 0f);
+			wreck.AddComponent<UniqueWorldElement>();
+			BoxCollider area = wreck.AddComponent<BoxCollider>();
+			area.isTrigger = true;
+			area.size = new Vector3(4f, 3f, 4f);
+			wreck.AddComponent<TriggerEvents>();
+			Transform mast = Obj("Mast", wreck.transform).transform;
+			mast.localPosition = new Vector3(1f, 0f, 1f);
+			mast.gameObject.AddComponent<UniqueWorldElement>();
+			Add<MeshRenderer>("mast", mast);
+			GameObject chest = Obj("Chest", world);
+			chest.transform.position = new Vector3(43f, 0f, 1f);
+			chest.AddComponent<UniqueWorldElement>().disableOnAwake = true;
+			chest.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.6f, 0.6f);
+			chest.AddComponent<InspectInteractable>().Set("canInspectMultipleTimes", true).enabled = false;
+			TorchManager torch = Add<TorchManager>("Torch", world);
+			torch.Set("torchFire", Obj("Fire", torch.transform));
 		}
 	}
 }

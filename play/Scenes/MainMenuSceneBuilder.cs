@@ -45,11 +45,11 @@ namespace Play
 			title.suitcaseHinge = Obj("SuitcaseHinge", msm.suitcase.transform).transform;
 			title.hudRequirement.ableToGoBack = false;
 			PassportsScreen passports = AddScreen<PassportsScreen>("PassportsScreen", "Choose a passport", false);
-			OptionsScreen options = AddScreen<OptionsScreen>("OptionsScreen", "Options", false);
+			HubScreen options = AddScreen<HubScreen>("OptionsScreen", "Options", false);
 			AudioScreen audioScreen = AddScreen<AudioScreen>("AudioScreen", "Audio", false);
 			ControlsScreen controls = AddScreen<ControlsScreen>("ControlsScreen",
 				"Move: arrow keys or WASD / Action: Return or Space / Back: Escape", false);
-			ExtrasScreen extras = AddScreen<ExtrasScreen>("ExtrasScreen", "Extras", false);
+			HubScreen extras = AddScreen<HubScreen>("ExtrasScreen", "Extras", false);
 			CreditsScreen credits = AddScreen<CreditsScreen>("CreditsScreen", null, false);
 			AchievementsScreen achievements = AddScreen<AchievementsScreen>("AchievementsScreen", "Achievements", false);
 			DayRewindScreen dayRewind = AddScreen<DayRewindScreen>("DayRewindScreen", "Rewind to which day?", false);

@@ -1,21 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// Options hub; opens from the title and leads to the audio and controls screens.
+/// A screen opened from the title that leads on to others: the options (audio, controls) and the
+/// extras (credits, achievements). Back returns to the title.
 /// </summary>
-public class OptionsScreen : MenuScreen
+public class HubScreen : MenuScreen
 {
 	public override void Show(ScreenManager s)
 	{
 		base.Show(s);
 		s.SetCurrentScreen(this, s);
-		s.optionsScreen.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 
 	public override void Hide(ScreenManager s)
 	{
 		base.Hide(s);
-		s.optionsScreen.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public override void Back(ScreenManager s)

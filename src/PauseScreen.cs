@@ -1,28 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// The in-game pause menu. Back (Esc, or the resume button) unpauses the game, which hides this
-/// screen through PauseScreenManager.TogglePauseScreen.
+/// The in-game pause menu, leading to the audio and controls screens. Back (Esc, or the resume
+/// button) unpauses the game, which hides this screen through PauseScreenManager.TogglePauseScreen.
 /// </summary>
-public class PauseScreen : MenuScreen
+public class PauseScreen : HubScreen
 {
-	public override void Show(ScreenManager s)
-	{
-		base.Show(s);
-		s.SetCurrentScreen(this, s);
-		gameObject.SetActive(true);
-	}
-
-	public override void Hide(ScreenManager s)
-	{
-		base.Hide(s);
-		gameObject.SetActive(false);
-	}
-
 	public override void Back(ScreenManager s)
 	{
-		base.Back(s);
-
 		FindObjectOfType<GameLogic>().TogglePauseGame(false, true);
 	}
 

@@ -1,5 +1,6 @@
 // The stand-in servers' start: `dotnet run --project stubs/Servers -- --port 8080 [--trello-key K --trello-token T]`.
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace Servers
@@ -27,9 +28,10 @@ namespace Servers
 			}
 			ManualResetEventSlim stop = new ManualResetEventSlim();
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+			using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Set(); }))
 			using (StandInServers servers = new StandInServers(port, key, token))
 			{
-				Console.WriteLine("Listening on 127.0.0.1:" + servers.Port + " (Ctrl+C stops).");
+				Console.WriteLine("Listening on 127.0.0.1:" + servers.Port + " (Ctrl+C or kill stops it).");
 				Console.WriteLine("WWW_HOSTS=" + servers.WwwHosts);
 				stop.Wait();
 			}

@@ -30,7 +30,9 @@ namespace Game.Tests
 				Assert.Contains(session.Log, l => l.Contains("The roof is fixed."));
 				Assert.Equal("day1_end", SituationController.currBaseSituation.ID);
 				Assert.Contains("text DialogText: George says the roof is fixed. Thanks for helping him.", shown);
-				Assert.Contains("day1_start", File.ReadAllText(Path.Combine(session.DataPath, "RitaStorySave.xml")));
+				string save = File.ReadAllText(Path.Combine(session.DataPath, "RitaStorySave.xml"));
+				Assert.Contains("day1_start", save);
+				Assert.Contains("<SaveVariableState name=\"StartingBuildNumber\" value=\"1\" />", save);
 
 				session.Run("press Escape\nwait 0.5\nclick QuitToMenu\nwait 1");
 				shown = StartFromMenu(session, GameLogic.GameLoadTypes.ContinueGameFromMenu, "wait 3\nscreen");

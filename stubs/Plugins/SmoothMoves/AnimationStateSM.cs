@@ -8,15 +8,5 @@ namespace SmoothMoves
 
 		public float speed = 1f;
 		public float time;
-
-		public string name
-		{
-			get { return clip.name; }
-		}
-
-		public float length
-		{
-			get { return clip.length; }
-		}
 	}
 }

@@ -11,9 +11,7 @@ namespace UnityEngine
 	{
 		// Unity derives the length from the clip's curves; here the start or a test sets it.
 		public float length { get; set; }
-		public float frameRate = 30f;
 		public WrapMode wrapMode;
-		public bool legacy = true;
 	}
 
 	public class AnimationState
@@ -24,16 +22,9 @@ namespace UnityEngine
 		public float time;
 		public float weight;
 		public bool enabled;
-		public int layer;
 		public WrapMode wrapMode;
 
 		public float length { get { return clip != null ? clip.length : 0f; } }
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
-		}
 	}
 
 	public class Animation : Behaviour
@@ -74,7 +65,6 @@ namespace UnityEngine
 		}
 
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 
 		// As in Unity, a state that is already playing is not rewound.
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
@@ -90,28 +80,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(animation, mode); }
-
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			AnimationState s = this[animation];
-			if (s != null)
-			{
-				s.enabled = true;
-				s.weight = targetWeight;
-			}
-		}
-
 		public void Stop()
 		{
 			foreach (AnimationState s in States.Values)
-				StopState(s);
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null)
 				StopState(s);
 		}
 
@@ -124,14 +95,6 @@ namespace UnityEngine
 			if (states != null)
 				states[newName] = NewState(newName, clip);
 		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = this[name];
-			return s != null ? s.clip : null;
-		}
-
-		public int GetClipCount() { return States.Count; }
 
 		internal override void EngineUpdate()
 		{
@@ -201,26 +164,10 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public float speed = 1f;
 		[NonSerialized] private Dictionary<string, object> parameters;
-		[NonSerialized] private string playing;
 
 		private Dictionary<string, object> Params { get { return parameters ?? (parameters = new Dictionary<string, object>()); } }
 
 		public void SetTrigger(string name) { Params[name] = true; }
-		public void ResetTrigger(string name) { Params[name] = false; }
-		public void SetBool(string name, bool value) { Params[name] = value; }
-		public bool GetBool(string name) { return Get(name, false); }
-		public void SetFloat(string name, float value) { Params[name] = value; }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetInteger(string name, int value) { Params[name] = value; }
-		public int GetInteger(string name) { return Get(name, 0); }
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { playing = stateName; }
-
-		private T Get<T>(string name, T missing)
-		{
-			object v;
-			return Params.TryGetValue(name, out v) && v is T ? (T)v : missing;
-		}
 	}
 }

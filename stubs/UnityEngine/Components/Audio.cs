@@ -12,9 +12,7 @@ namespace UnityEngine
 		internal AudioClip() { }
 
 		public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-		public int samples { get { return m_Samples; } }
 		public int frequency { get { return m_Frequency; } }
-		public int channels { get { return m_Channels; } }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
@@ -29,7 +27,6 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
 		public static bool pause;
 	}
 
@@ -39,14 +36,9 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float spatialBlend;
-		public int priority = 128;
-		public float minDistance = 1f;
-		public float maxDistance = 500f;
 		public bool ignoreListenerPause;
-		public bool ignoreListenerVolume;
 		[NonSerialized] private bool playing, paused, started;
 		[NonSerialized] private float delay;
 		[NonSerialized] public float time;
@@ -54,7 +46,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing && !paused; } }
 
 		public void Play() { PlayDelayed(0f); }
-		public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
 
 		public void PlayDelayed(float delay)
 		{
@@ -65,8 +56,6 @@ namespace UnityEngine
 			this.delay = delay;
 			time = 0f;
 		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 
 		public void Stop()
 		{

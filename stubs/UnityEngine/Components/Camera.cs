@@ -5,7 +5,6 @@ namespace UnityEngine
 {
 	public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
 	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
@@ -14,17 +13,11 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
 		public TransparencySortMode transparencySortMode;
 		private float fixedAspect = -1f;
-
-		public static Camera current { get { return null; } }
 
 		public static Camera main
 		{
@@ -73,7 +66,6 @@ namespace UnityEngine
 			set { fixedAspect = value; }
 		}
 
-		public void ResetAspect() { fixedAspect = -1f; }
 		public void Render() { }
 
 		// Half the view's height (y) and width (x) at distance z in front of the camera.

@@ -9,12 +9,9 @@ namespace UnityEngine
 		public LightType type = LightType.Point;
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
-		public float spotAngle = 30f;
 		public LightShadows shadows;
 		public float shadowStrength = 1f;
 		public float shadowBias = 0.05f;
-		public int cullingMask = -1;
 	}
 
 	public static class RenderSettings
@@ -23,7 +20,6 @@ namespace UnityEngine
 		public static Color fogColor = Color.grey;
 		public static float fogStartDistance;
 		public static float fogEndDistance = 300f;
-		public static float fogDensity = 0.01f;
 		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 	}
 }

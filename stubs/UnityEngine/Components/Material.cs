@@ -42,18 +42,10 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return Get("_MainTex_ST_offset", Vector2.zero); } set { Set("_MainTex_ST_offset", value); } }
-		public Vector2 mainTextureScale { get { return Get("_MainTex_ST_scale", Vector2.one); } set { Set("_MainTex_ST_scale", value); } }
 
-		public bool HasProperty(string name) { return props.ContainsKey(name); }
 		public void SetFloat(string name, float value) { Set(name, value); }
-		public float GetFloat(string name) { return Get(name, 0f); }
-		public void SetInt(string name, int value) { Set(name, (float)value); }
-		public int GetInt(string name) { return (int)Get(name, 0f); }
 		public void SetColor(string name, Color value) { Set(name, value); }
 		public Color GetColor(string name) { return Get(name, Color.white); }
-		public void SetVector(string name, Vector4 value) { Set(name, value); }
-		public Vector4 GetVector(string name) { return Get(name, Vector4.zero); }
 		public void SetTexture(string name, Texture value) { Set(name, value); }
 		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 

@@ -4,21 +4,12 @@ using System;
 namespace UnityEngine
 {
 	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2, GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4 }
 
 	public class NavMeshAgent : Behaviour
 	{
 		public float speed = 3.5f;
-		public float acceleration = 8f;
-		public float angularSpeed = 120f;
 		public float stoppingDistance;
-		public bool autoBraking = true;
 		public bool updateRotation = true;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public float baseOffset;
-		public int avoidancePriority = 50;
-		public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 		private bool m_UpdatePosition = true;
 		[NonSerialized] private Vector3 m_Destination, m_NextPosition, m_Velocity, m_DesiredVelocity;
 		[NonSerialized] private bool m_HasPath, m_Stopped, m_Placed;
@@ -27,10 +18,7 @@ namespace UnityEngine
 		public bool pathPending { get { return false; } }
 		public NavMeshPathStatus pathStatus { get { return m_PathStatus; } }
 		public bool hasPath { get { return m_HasPath; } }
-		public bool isOnNavMesh { get { return true; } }
-		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public Vector3 desiredVelocity { get { return m_DesiredVelocity; } }
-		public bool isStopped { get { return m_Stopped; } set { m_Stopped = value; } }
 
 		// With updatePosition the agent drives the transform; without it, it moves only its own position.
 		public bool updatePosition
@@ -85,7 +73,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void ResetPath() { m_HasPath = false; }
 		public void Stop() { m_Stopped = true; m_Velocity = m_DesiredVelocity = Vector3.zero; }
 		public void Resume() { m_Stopped = false; }
 		public void Move(Vector3 offset) { nextPosition = nextPosition + offset; }
@@ -120,12 +107,5 @@ namespace UnityEngine
 		}
 	}
 
-	public class NavMeshObstacle : Behaviour
-	{
-		public bool carving;
-		public Vector3 center;
-		public Vector3 size = Vector3.one;
-		public float radius = 0.5f;
-		public float height = 2f;
-	}
+	public class NavMeshObstacle : Behaviour { }
 }

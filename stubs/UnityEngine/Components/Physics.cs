@@ -1,5 +1,4 @@
 // Stand-in for Unity's physics (UnityEngine): colliders with world bounds, triggers that fire on bounds overlap, rigidbody state, a character controller on flat ground; raycasts hit nothing.
-using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -7,13 +6,6 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
-	}
 
 	public class Collider : Component
 	{
@@ -64,12 +56,6 @@ namespace UnityEngine
 			Bounds b = bounds;
 			return Vector3.Max(b.min, Vector3.Min(b.max, position));
 		}
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -98,36 +84,19 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { CapsuleBox(center, radius, height, direction, out c, out s); }
-
-		internal static void CapsuleBox(Vector3 center, float radius, float height, int direction, out Vector3 c, out Vector3 s)
-		{
-			c = center;
-			float d = 2f * radius, l = Mathf.Max(height, d);
-			s = new Vector3(direction == 0 ? l : d, direction == 1 ? l : d, direction == 2 ? l : d);
-		}
-	}
-
 	public class CharacterController : Collider
 	{
 		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2f;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
-		[NonSerialized] private Vector3 lastVelocity;
 
-		public bool isGrounded { get { return true; } }
-		public Vector3 velocity { get { return lastVelocity; } }
-
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { CapsuleCollider.CapsuleBox(center, radius, height, 1, out c, out s); }
+		// An upright capsule's box: as wide as the capsule, and at least that high.
+		internal override void LocalBox(out Vector3 c, out Vector3 s)
+		{
+			c = center;
+			float d = 2f * radius;
+			s = new Vector3(d, Mathf.Max(height, d), d);
+		}
 
 		// No ground is simulated: the controller stands on it, so a move downward stops there.
 		public CollisionFlags Move(Vector3 motion)
@@ -139,44 +108,27 @@ namespace UnityEngine
 				flags = CollisionFlags.Below;
 			}
 			transform.position += motion;
-			lastVelocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
 			return flags;
-		}
-
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);
-			return true;
 		}
 	}
 
 	public class Rigidbody : Component
 	{
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
-		public bool useGravity = true;
 		public bool isKinematic;
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
-		public RigidbodyConstraints constraints;
-		[NonSerialized] private bool sleeping;
 
 		// Forces change the velocities only; bodies are not moved by the simulation.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { velocity += Change(force, mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { angularVelocity += Change(torque, mode); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * torque, mode); }
 		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void Sleep() { sleeping = true; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
 
 		private Vector3 Change(Vector3 v, ForceMode mode)
 		{
 			if (isKinematic)
 				return Vector3.zero;
-			sleeping = false;
 			switch (mode)
 			{
 				case ForceMode.Impulse: return v / mass;
@@ -189,21 +141,15 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
 
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>(new PairComparer());
 
@@ -215,17 +161,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return false; }
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			hitInfo = new RaycastHit();
-			return false;
-		}
-
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 
 		// Once a fixed step: pairs of a trigger and another collider (of another body) whose world bounds
 		// began or stopped overlapping get OnTriggerEnter/OnTriggerExit on both objects. A pair whose

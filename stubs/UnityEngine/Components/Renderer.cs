@@ -1,4 +1,4 @@
-// Stand-in for Unity's renderers (UnityEngine): Renderer with Unity's per-renderer material copies, Mesh/Skinned/Sprite/LineRenderer state, Gizmos.
+// Stand-in for Unity's renderers (UnityEngine): Renderer with Unity's per-renderer material copies, Mesh/Sprite/LineRenderer state, Gizmos.
 using System;
 using System.Collections.Generic;
 
@@ -12,16 +12,11 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 		public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
 		public bool receiveShadows = true;
 		[SerializeField] private Material[] m_Materials = new Material[0];
 		// The copies this renderer made or was given through material/materials; Unity copies the others on first get.
 		[NonSerialized] private List<Material> owned = new List<Material>();
-
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		public Material sharedMaterial
 		{
@@ -86,22 +81,12 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer { }
-
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite;
-		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
-	}
+	public class SpriteRenderer : Renderer { }
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		private Vector3[] positions = new Vector3[0];
 		private float startWidth = 1f, endWidth = 1f;
-		private Color startColor = Color.white, endColor = Color.white;
 
 		public void SetVertexCount(int count)
 		{
@@ -112,16 +97,11 @@ namespace UnityEngine
 
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 }

@@ -6,16 +6,11 @@ using StbImageWriteSharp;
 namespace UnityEngine
 {
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 
 	public class Texture : Object
 	{
 		[SerializeField] private int m_Width;
 		[SerializeField] private int m_Height;
-		public TextureWrapMode wrapMode;
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public int anisoLevel = 1;
 
 		internal Texture() { }
 
@@ -25,7 +20,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		private static Texture2D white, black;
+		private static Texture2D white;
 		private Color[] pixels;
 		public TextureFormat format;
 		public int mipmapCount;
@@ -43,7 +38,6 @@ namespace UnityEngine
 		}
 
 		public static Texture2D whiteTexture { get { return white ?? (white = Filled("White", Color.white)); } }
-		public static Texture2D blackTexture { get { return black ?? (black = Filled("Black", Color.clear)); } }
 
 		private static Texture2D Filled(string name, Color c)
 		{
@@ -54,29 +48,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Color GetPixel(int x, int y)
-		{
-			x = Math.Clamp(x, 0, width - 1);
-			y = Math.Clamp(y, 0, height - 1);
-			return pixels[y * width + x];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < width && y < height)
-				pixels[y * width + x] = color;
-		}
-
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] block = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					block[j * blockWidth + i] = pixels[(y + j) * width + x + i];
-			return block;
-		}
 
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
 
@@ -89,7 +61,6 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
 		// The screen is blank: what is read is opaque black.
@@ -100,8 +71,6 @@ namespace UnityEngine
 				block[i] = Color.black;
 			SetPixels(destX, destY, (int)source.width, (int)source.height, block);
 		}
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
 
 		public byte[] EncodeToPNG()
 		{
@@ -134,9 +103,7 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public static RenderTexture active;
 		public int depth;
-		private bool created;
 
 		internal RenderTexture() { }
 
@@ -147,21 +114,15 @@ namespace UnityEngine
 			this.depth = depth;
 		}
 
-		public bool Create() { created = true; return true; }
-		public void Release() { created = false; }
-		public bool IsCreated() { return created; }
+		public bool Create() { return true; }
 	}
 
 	public class Sprite : Object
 	{
 		[SerializeField] private Rect m_Rect;
-		[SerializeField] private Texture2D m_Texture;
 
 		internal Sprite() { }
 
 		public Rect rect { get { return m_Rect; } }
-		public Texture2D texture { get { return m_Texture; } }
-		public float pixelsPerUnit { get { return 100f; } }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(m_Rect.width / 100f, m_Rect.height / 100f, 0f)); } }
 	}
 }

@@ -17,14 +17,11 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-		public float uploadProgress { get { return 1f; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public override bool keepWaiting { get { return !isDone; } }
 
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{

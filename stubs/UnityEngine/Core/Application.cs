@@ -66,7 +66,6 @@ namespace UnityEngine
 
 		public static int loadedLevel { get { return PlayerLoop.loadedLevel; } }
 		public static string loadedLevelName { get { return PlayerLoop.loadedLevelName; } }
-		public static int levelCount { get { return PlayerLoop.levelCount; } }
 
 		// Takes effect at the end of the frame.
 		public static void LoadLevel(int index)

@@ -5,19 +5,10 @@ namespace UnityEngine
 {
 	public sealed class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
-
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write("", string.Format(format, args));
-		}
 
 		public static void LogException(Exception exception)
 		{
@@ -38,14 +29,6 @@ namespace UnityEngine
 				}
 			}
 			Write("Error: ", exception.GetType().FullName + ": " + exception.Message + where);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f, bool depthTest = true)
-		{
 		}
 
 		static void Write(string prefix, object message)

@@ -34,7 +34,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return m_Transform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy { get { return activeCached; } }
@@ -43,11 +42,6 @@ namespace UnityEngine
 		{
 			get { return m_Tag; }
 			set { m_Tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return m_Tag == tag;
 		}
 
 		public void SetActive(bool value)
@@ -147,31 +141,15 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return Collect<Component>(type, false, false, true).ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return Collect<T>(typeof(T), false, false, true).ToArray();
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> found = Collect<Component>(type, true, includeInactive, false);
-			return found.Count > 0 ? found[0] : null;
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			List<T> found = Collect<T>(typeof(T), true, includeInactive, false);
 			return found.Count > 0 ? found[0] : default(T);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return Collect<Component>(type, true, includeInactive, true).ToArray();
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -238,16 +216,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName)
 		{
 			PlayerLoop.SendMessage(this, methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			PlayerLoop.SendMessage(this, methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			PlayerLoop.SendMessage(this, methodName, null, options);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)

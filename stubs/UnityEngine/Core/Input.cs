@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (UnityEngine): keys, buttons, axes, mouse and typed text, fed by PlayerLoop.PressKey/HoldKey/TypeText/SetMousePosition.
+// Stand-in for Unity's Input (UnityEngine): keys, buttons, axes, mouse and typed text, fed by PlayerLoop.PressKey/HoldKey/TypeText.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,20 +16,13 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get { return m_MousePosition; } }
 		public static string inputString { get { return m_InputString; } }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return !previous.IsSupersetOf(held); } }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !previous.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && previous.Contains(key); }
 
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
-		public static bool GetButton(string buttonName) { return Any(buttonName, GetKey); }
 		public static bool GetButtonDown(string buttonName) { return Any(buttonName, GetKeyDown); }
-		public static bool GetButtonUp(string buttonName) { return Any(buttonName, GetKeyUp); }
 
 		// Unity's default axes: arrows and WASD, no smoothing; the mouse axes stay 0.
 		public static float GetAxis(string axisName)

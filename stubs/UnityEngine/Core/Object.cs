@@ -28,8 +28,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal string RawName { get { return m_Name; } }
-
 		// Instantiate of an object outside any GameObject (a Material, a Texture...): a field-by-field copy.
 		internal Object CloneRaw()
 		{
@@ -38,11 +36,6 @@ namespace UnityEngine
 			o.destroyed = false;
 			o.m_Name = m_Name + "(Clone)";
 			return o;
-		}
-
-		public int GetInstanceID()
-		{
-			return instanceId;
 		}
 
 		public override string ToString()
@@ -111,14 +104,6 @@ namespace UnityEngine
 			PlayerLoop.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!ReferenceEquals(obj, null))
-			{
-				PlayerLoop.DestroyNow(obj);
-			}
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -126,11 +111,6 @@ namespace UnityEngine
 			{
 				go.transform.root.gameObject.dontDestroyOnLoad = true;
 			}
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Instantiate(original, false, default(Vector3), default(Quaternion));
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -155,11 +135,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(PlayerLoop.FindLive(type)).ToArray();
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -1,6 +1,6 @@
 // The stand-in's player loop (not a Unity API): it does what the Unity player does between the scripts.
 // The start (play/) and the tests drive it: they register scenes and prefabs, load the first scene,
-// run frames of exactly 1/30 s, and feed the input (PressKey, HoldKey, TypeText, SetMousePosition).
+// run frames of exactly 1/30 s, and feed the input (PressKey, HoldKey, TypeText).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		internal static int loadedLevel;
 		internal static string loadedLevelName = "";
-		internal static int levelCount { get { return scenes.Count; } }
 
 		public static bool QuitRequested { get; internal set; }
 
@@ -93,11 +92,6 @@ namespace UnityEngine
 			{
 				Input.typed.Enqueue(c);
 			}
-		}
-
-		public static void SetMousePosition(Vector3 position)
-		{
-			Input.m_MousePosition = position;
 		}
 
 		public static void RunSeconds(float seconds)
@@ -363,7 +357,7 @@ namespace UnityEngine
 					else if (c is MonoBehaviour mb)
 					{
 						Disable(mb);
-						Scheduler.Stop(mb, co => true);
+						Scheduler.Stop(mb);
 					}
 				}
 			}

@@ -20,10 +20,5 @@ namespace UnityEngine
 			get { return localPosition; }
 			set { localPosition = value; }
 		}
-
-		public Rect rect
-		{
-			get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
-		}
 	}
 }

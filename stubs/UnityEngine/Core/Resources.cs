@@ -52,11 +52,6 @@ namespace UnityEngine
 			return art;
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
 		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);

@@ -25,9 +25,9 @@ namespace UnityEngine
 		static bool inEndOfFrame;
 
 		// Runs the routine up to its first yield, as StartCoroutine does.
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			running.Add(co);
 			Step(co);
 			return co;
@@ -86,7 +86,7 @@ namespace UnityEngine
 			else if (y is IEnumerator nested)
 			{
 				co.wait = Child;
-				co.waitOn = Start(co.owner, nested, null);
+				co.waitOn = Start(co.owner, nested);
 			}
 			else
 			{
@@ -143,11 +143,11 @@ namespace UnityEngine
 			Resume(co => co.wait == Fixed);
 		}
 
-		internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> match)
+		internal static void Stop(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in running)
 			{
-				if (ReferenceEquals(co.owner, owner) && match(co))
+				if (ReferenceEquals(co.owner, owner))
 				{
 					co.done = true;
 				}
@@ -196,18 +196,6 @@ namespace UnityEngine
 					iv.cancelled = true;
 				}
 			}
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			foreach (InvokeTimer iv in invokes)
-			{
-				if (!iv.cancelled && ReferenceEquals(iv.owner, owner) && (name == null || iv.name == name))
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		internal static void Reset()

@@ -25,7 +25,6 @@ namespace UnityEngine
 
 		public static int width { get { return m_Width; } }
 		public static int height { get { return m_Height; } }
-		public static float dpi { get { return 96f; } }
 
 		public static bool fullScreen
 		{
@@ -57,11 +56,6 @@ namespace UnityEngine
 			m_Width = width;
 			m_Height = height;
 			m_FullScreen = fullscreen;
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-		{
-			SetResolution(width, height, fullscreen);
 		}
 
 		internal static void Reset()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's LayerMask (UnityEngine): a layer bit mask and the project's layer names.
+// Stand-in for Unity's LayerMask (UnityEngine): the project's layer names.
 using System;
 
 namespace UnityEngine
@@ -21,33 +21,9 @@ namespace UnityEngine
 			return names;
 		}
 
-		int m_Mask;
-
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Names, layerName);
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }

@@ -4,18 +4,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		// A fixed start seed, so that every run is the same (Unity seeds from the clock).
-		static int s_Seed;
 		static System.Random s_Rng = new System.Random(0);
-
-		public static int seed
-		{
-			get { return s_Seed; }
-			set
-			{
-				s_Seed = value;
-				s_Rng = new System.Random(value);
-			}
-		}
 
 		// 0..1, both ends included, as Unity's.
 		public static float value { get { return s_Rng.Next(0, 0x1000001) / (float)0x1000000; } }

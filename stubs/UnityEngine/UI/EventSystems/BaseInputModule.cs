@@ -1,15 +1,11 @@
 // Stand-in for Unity's BaseInputModule (UnityEngine.EventSystems): the base of the input modules an EventSystem drives.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
 	[RequireComponent(typeof(EventSystem))]
 	public abstract class BaseInputModule : UIBehaviour
 	{
-		[NonSerialized]
-		protected List<RaycastResult> m_RaycastResultCache = new List<RaycastResult>();
-
 		[NonSerialized]
 		private AxisEventData m_AxisEventData;
 		[NonSerialized]
@@ -36,23 +32,6 @@ namespace UnityEngine.EventSystems
 		}
 
 		public abstract void Process();
-
-		protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates)
-		{
-			foreach (RaycastResult candidate in candidates)
-			{
-				if (candidate.gameObject != null)
-				{
-					return candidate;
-				}
-			}
-			return new RaycastResult();
-		}
-
-		protected static MoveDirection DetermineMoveDirection(float x, float y)
-		{
-			return DetermineMoveDirection(x, y, 0.6f);
-		}
 
 		protected static MoveDirection DetermineMoveDirection(float x, float y, float deadZone)
 		{

@@ -37,11 +37,6 @@ namespace UnityEngine.EventSystems
 			m_Used = true;
 		}
 
-		public BaseInputModule currentInputModule
-		{
-			get { return m_EventSystem.currentInputModule; }
-		}
-
 		public GameObject selectedObject
 		{
 			get { return m_EventSystem.currentSelectedGameObject; }
@@ -64,27 +59,11 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		private GameObject m_GameObject;
-		public float distance;
-		public int index;
-		public Vector2 screenPosition;
 
 		public GameObject gameObject
 		{
 			get { return m_GameObject; }
 			set { m_GameObject = value; }
-		}
-
-		public bool isValid
-		{
-			get { return m_GameObject != null; }
-		}
-
-		public void Clear()
-		{
-			m_GameObject = null;
-			distance = 0;
-			index = 0;
-			screenPosition = Vector2.zero;
 		}
 	}
 
@@ -95,14 +74,6 @@ namespace UnityEngine.EventSystems
 			Left = 0,
 			Right = 1,
 			Middle = 2
-		}
-
-		public enum FramePressState
-		{
-			Pressed,
-			Released,
-			PressedAndReleased,
-			NotChanged
 		}
 
 		public GameObject pointerEnter { get; set; }
@@ -119,9 +90,7 @@ namespace UnityEngine.EventSystems
 		public Vector2 pressPosition { get; set; }
 		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public bool useDragThreshold { get; set; }
-		public bool dragging { get; set; }
 		public InputButton button { get; set; }
 
 		private GameObject m_PointerPress;
@@ -150,11 +119,6 @@ namespace UnityEngine.EventSystems
 		public bool IsPointerMoving()
 		{
 			return delta.sqrMagnitude > 0.0f;
-		}
-
-		public bool IsScrolling()
-		{
-			return scrollDelta.sqrMagnitude > 0.0f;
 		}
 	}
 }

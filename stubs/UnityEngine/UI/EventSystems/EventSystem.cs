@@ -22,8 +22,6 @@ namespace UnityEngine.EventSystems
 		private GameObject m_FirstSelected;
 		[SerializeField]
 		private bool m_sendNavigationEvents = true;
-		[SerializeField]
-		private int m_DragThreshold = 5;
 
 		[NonSerialized]
 		private GameObject m_CurrentSelected;
@@ -50,17 +48,6 @@ namespace UnityEngine.EventSystems
 			set { m_sendNavigationEvents = value; }
 		}
 
-		public int pixelDragThreshold
-		{
-			get { return m_DragThreshold; }
-			set { m_DragThreshold = value; }
-		}
-
-		public BaseInputModule currentInputModule
-		{
-			get { return m_CurrentInputModule; }
-		}
-
 		public GameObject firstSelectedGameObject
 		{
 			get { return m_FirstSelected; }
@@ -77,11 +64,6 @@ namespace UnityEngine.EventSystems
 		public GameObject lastSelectedGameObject
 		{
 			get { return null; }
-		}
-
-		public bool alreadySelecting
-		{
-			get { return m_SelectionGuard; }
 		}
 
 		public void UpdateModules()
@@ -116,22 +98,6 @@ namespace UnityEngine.EventSystems
 				m_DummyData = new BaseEventData(this);
 			}
 			SetSelectedGameObject(selected, m_DummyData);
-		}
-
-		// No graphic is ever hit: the stand-in draws nothing to hit.
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-		{
-			raycastResults.Clear();
-		}
-
-		public bool IsPointerOverGameObject()
-		{
-			return false;
-		}
-
-		public bool IsPointerOverGameObject(int pointerId)
-		{
-			return false;
 		}
 
 		protected override void OnEnable()

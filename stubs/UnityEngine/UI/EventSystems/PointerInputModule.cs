@@ -1,4 +1,4 @@
-// Stand-in for Unity's PointerInputModule (UnityEngine.EventSystems): per-pointer event data, hover, drag and selection clearing.
+// Stand-in for Unity's PointerInputModule (UnityEngine.EventSystems): per-pointer event data, hover and selection clearing.
 using System;
 using System.Collections.Generic;
 
@@ -6,11 +6,6 @@ namespace UnityEngine.EventSystems
 {
 	public abstract class PointerInputModule : BaseInputModule
 	{
-		public const int kMouseLeftId = -1;
-		public const int kMouseRightId = -2;
-		public const int kMouseMiddleId = -3;
-		public const int kFakeTouchesId = -4;
-
 		[NonSerialized]
 		protected Dictionary<int, PointerEventData> m_PointerData = new Dictionary<int, PointerEventData>();
 
@@ -38,20 +33,6 @@ namespace UnityEngine.EventSystems
 			HandlePointerExitAndEnter(pointerEvent, pointerEvent.pointerCurrentRaycast.gameObject);
 		}
 
-		protected virtual void ProcessDrag(PointerEventData pointerEvent)
-		{
-			if (!pointerEvent.IsPointerMoving() || pointerEvent.pointerDrag == null)
-			{
-				return;
-			}
-			if (!pointerEvent.dragging)
-			{
-				ExecuteEvents.Execute(pointerEvent.pointerDrag, pointerEvent, ExecuteEvents.beginDragHandler);
-				pointerEvent.dragging = true;
-			}
-			ExecuteEvents.Execute(pointerEvent.pointerDrag, pointerEvent, ExecuteEvents.dragHandler);
-		}
-
 		public override bool IsPointerOverGameObject(int pointerId)
 		{
 			PointerEventData lastPointer = GetLastPointerEventData(pointerId);
@@ -67,24 +48,6 @@ namespace UnityEngine.EventSystems
 			}
 			m_PointerData.Clear();
 			eventSystem.SetSelectedGameObject(null, baseEventData);
-		}
-
-		protected void DeselectIfSelectionChanged(GameObject currentOverGo, BaseEventData pointerEvent)
-		{
-			GameObject selectHandlerGO = ExecuteEvents.GetEventHandler<ISelectHandler>(currentOverGo);
-			if (selectHandlerGO != eventSystem.currentSelectedGameObject)
-			{
-				eventSystem.SetSelectedGameObject(null, pointerEvent);
-			}
-		}
-
-		protected void CopyFromTo(PointerEventData from, PointerEventData to)
-		{
-			to.position = from.position;
-			to.delta = from.delta;
-			to.scrollDelta = from.scrollDelta;
-			to.pointerCurrentRaycast = from.pointerCurrentRaycast;
-			to.pointerEnter = from.pointerEnter;
 		}
 	}
 }

@@ -28,13 +28,6 @@ namespace UnityEngine.EventSystems
 		[NonSerialized]
 		private Vector2 m_MousePosition;
 
-		public bool allowActivationOnMobileDevice { get { return m_AllowActivationOnMobileDevice; } set { m_AllowActivationOnMobileDevice = value; } }
-		public float inputActionsPerSecond { get { return m_InputActionsPerSecond; } set { m_InputActionsPerSecond = value; } }
-		public string horizontalAxis { get { return m_HorizontalAxis; } set { m_HorizontalAxis = value; } }
-		public string verticalAxis { get { return m_VerticalAxis; } set { m_VerticalAxis = value; } }
-		public string submitButton { get { return m_SubmitButton; } set { m_SubmitButton = value; } }
-		public string cancelButton { get { return m_CancelButton; } set { m_CancelButton = value; } }
-
 		public override void UpdateModule()
 		{
 			m_LastMousePosition = m_MousePosition;

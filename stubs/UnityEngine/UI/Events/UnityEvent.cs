@@ -20,16 +20,13 @@ namespace UnityEngine.Events
 		}
 
 		protected void AddCall(Delegate call) { Calls.Add(call); }
-		protected void RemoveCall(Delegate call) { Calls.Remove(call); }
 		protected Delegate[] GetCalls() { return Calls.ToArray(); }
-		public void RemoveAllListeners() { Calls.Clear(); }
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 
 		public void Invoke()
 		{
@@ -44,7 +41,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0)
 		{

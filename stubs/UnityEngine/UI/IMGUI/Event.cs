@@ -1,4 +1,4 @@
-// Stand-in for Unity's IMGUI Event, EventType and GUIUtility (UnityEngine): Event.current is the key that went down this frame, taken from Input.
+// Stand-in for Unity's IMGUI Event and EventType (UnityEngine): Event.current is the key that went down this frame, taken from Input.
 using System;
 
 namespace UnityEngine
@@ -27,16 +27,6 @@ namespace UnityEngine
 		public EventType type { get; set; } = EventType.Repaint;
 		public KeyCode keyCode { get; set; }
 		public char character { get; set; }
-
-		public bool isKey
-		{
-			get { return type == EventType.KeyDown || type == EventType.KeyUp; }
-		}
-
-		public void Use()
-		{
-			type = EventType.Used;
-		}
 
 		// A KeyDown event for the first key down this frame, or for the first character typed; else a Repaint.
 		internal static Event FromInput()
@@ -71,11 +61,5 @@ namespace UnityEngine
 			}
 			return e;
 		}
-	}
-
-	public static class GUIUtility
-	{
-		public static int keyboardControl { get; set; }
-		public static int hotControl { get; set; }
 	}
 }

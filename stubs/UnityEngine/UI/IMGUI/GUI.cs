@@ -10,7 +10,6 @@ namespace UnityEngine
 		private static readonly Stack<Vector2> s_Offsets = new Stack<Vector2>();
 		private static Vector2 s_Offset;
 		private static string s_NextControlName;
-		private static string s_FocusedControl = string.Empty;
 		private static GUISkin s_Skin;
 
 		public static Color color { get; set; } = Color.white;
@@ -18,7 +17,6 @@ namespace UnityEngine
 		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static bool changed { get; set; }
-		public static int depth { get; set; }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
 		public static GUISkin skin
@@ -120,16 +118,8 @@ namespace UnityEngine
 		}
 
 		public static void Label(Rect position, string text) { Record("Label", text, null, position); }
-		public static void Label(Rect position, GUIContent content) { Label(position, content.text); }
 		public static void Box(Rect position, string text) { Record("Box", text, null, position); }
-		public static void Box(Rect position, GUIContent content) { Box(position, content.text); }
 		public static bool Button(Rect position, string text) { return DoButton(position, text, "Button"); }
-		public static bool Button(Rect position, GUIContent content) { return DoButton(position, content.text, "Button"); }
-		public static string TextField(Rect position, string text) { return DoTextField(position, text, -1, "TextField"); }
-		public static string TextField(Rect position, string text, int maxLength) { return DoTextField(position, text, maxLength, "TextField"); }
-		public static string TextArea(Rect position, string text) { return DoTextField(position, text, -1, "TextArea"); }
-		public static bool Toggle(Rect position, bool value, string text) { return DoToggle(position, value, text); }
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return DoSelectionGrid(position, selected, texts); }
 
 		public static void DrawTexture(Rect position, Texture image)
 		{
@@ -150,9 +140,6 @@ namespace UnityEngine
 			PopOffset();
 			return clientRect;
 		}
-
-		public static void DragWindow() { }
-		public static void DragWindow(Rect position) { }
 
 		public static void BeginGroup(Rect position)
 		{
@@ -183,16 +170,6 @@ namespace UnityEngine
 		public static void SetNextControlName(string name)
 		{
 			s_NextControlName = name;
-		}
-
-		public static void FocusControl(string name)
-		{
-			s_FocusedControl = name ?? string.Empty;
-		}
-
-		public static string GetNameOfFocusedControl()
-		{
-			return s_FocusedControl;
 		}
 	}
 }

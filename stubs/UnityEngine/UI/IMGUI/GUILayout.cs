@@ -133,12 +133,8 @@ namespace UnityEngine
 		}
 
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(Place(text, LineHeight, options), text); }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content.text, options); }
-		public static void Box(string text, params GUILayoutOption[] options) { GUI.Box(Place(text, LineHeight, options), text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.DoButton(Place(text, LineHeight, options), text, "Button"); }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content.text, options); }
 		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.DoTextField(Place(text, LineHeight, options), text, -1, "TextField"); }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.DoTextField(Place(text, LineHeight, options), text, maxLength, "TextField"); }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.DoTextField(Place(text, LineHeight, options), text, -1, "TextArea"); }
 		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.DoToggle(Place(text, LineHeight, options), value, text); }
 
@@ -161,31 +157,13 @@ namespace UnityEngine
 			}
 		}
 
-		public static void FlexibleSpace() { }
-
 		public static void BeginHorizontal(params GUILayoutOption[] options) { BeginGroup(true); }
 		public static void EndHorizontal() { EndGroup(); }
-		public static void BeginVertical(params GUILayoutOption[] options) { BeginGroup(false); }
-		public static void EndVertical() { EndGroup(); }
-
-		public static void BeginArea(Rect screenRect) { GUI.BeginGroup(screenRect); }
-		public static void EndArea() { GUI.EndGroup(); }
-
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
-		{
-			Rect position = Place("", LineHeight * 5, options);
-			return GUI.BeginScrollView(position, scrollPosition, position);
-		}
-
-		public static void EndScrollView() { GUI.EndScrollView(); }
 
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Type.fixedWidth, width); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(GUILayoutOption.Type.fixedHeight, height); }
 		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(GUILayoutOption.Type.minWidth, minWidth); }
 		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(GUILayoutOption.Type.maxWidth, maxWidth); }
-		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(GUILayoutOption.Type.minHeight, minHeight); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(GUILayoutOption.Type.maxHeight, maxHeight); }
 		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(GUILayoutOption.Type.stretchWidth, expand ? 1 : 0); }
-		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(GUILayoutOption.Type.stretchHeight, expand ? 1 : 0); }
 	}
 }

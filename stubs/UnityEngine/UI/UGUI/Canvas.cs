@@ -1,26 +1,11 @@
 // Stand-in for Unity's Canvas and CanvasGroup (UnityEngine): plain state; CanvasGroup.interactable gates Selectables below it.
 namespace UnityEngine
 {
-	public enum RenderMode
-	{
-		ScreenSpaceOverlay = 0,
-		ScreenSpaceCamera = 1,
-		WorldSpace = 2
-	}
-
-	public sealed class Canvas : Behaviour
-	{
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
-		public int sortingOrder { get; set; }
-		public float scaleFactor { get; set; } = 1f;
-	}
+	public sealed class Canvas : Behaviour { }
 
 	public sealed class CanvasGroup : Component
 	{
-		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
 	}
 }

@@ -61,14 +61,7 @@ namespace UnityEngine.UI
 		private string m_OriginalText = string.Empty;
 
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-		public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; } }
-		public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
 		public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
-		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; } }
-		public SubmitEvent onEndEdit { get { return m_EndEdit; } set { m_EndEdit = value; } }
-		public OnChangeEvent onValueChange { get { return m_OnValueChange; } set { m_OnValueChange = value; } }
-		public OnChangeEvent onValueChanged { get { return m_OnValueChange; } set { m_OnValueChange = value; } }
 		public bool isFocused { get { return m_AllowInput; } }
 
 		public string text

@@ -1,4 +1,4 @@
-// Stand-in for Unity's ScrollRect (UnityEngine.UI): scroll settings and normalized position as state; setting the position raises onValueChanged.
+// Stand-in for Unity's ScrollRect (UnityEngine.UI): the normalized position as state; setting the position raises onValueChanged.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -12,24 +12,9 @@ namespace UnityEngine.UI
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 
 		[SerializeField]
-		private RectTransform m_Content;
-		[SerializeField]
-		private bool m_Horizontal = true;
-		[SerializeField]
-		private bool m_Vertical = true;
-		[SerializeField]
-		private float m_ScrollSensitivity = 1f;
-		[SerializeField]
 		private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
 		private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
-
-		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-		public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-		public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-		public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
-		public Vector2 velocity { get; set; }
-		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		public Vector2 normalizedPosition
 		{
@@ -43,18 +28,6 @@ namespace UnityEngine.UI
 				m_NormalizedPosition = value;
 				m_OnValueChanged.Invoke(value);
 			}
-		}
-
-		public float horizontalNormalizedPosition
-		{
-			get { return m_NormalizedPosition.x; }
-			set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return m_NormalizedPosition.y; }
-			set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Selectable, Navigation and ColorBlock (UnityEngine.UI): interactable state, selection, and move navigation between selectables.
+// Stand-in for Unity's Selectable and Navigation (UnityEngine.UI): interactable state, selection, and move navigation between selectables.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -46,42 +46,8 @@ namespace UnityEngine.UI
 		}
 	}
 
-	[Serializable]
-	public struct ColorBlock
-	{
-		public Color normalColor { get; set; }
-		public Color highlightedColor { get; set; }
-		public Color pressedColor { get; set; }
-		public Color disabledColor { get; set; }
-		public float colorMultiplier { get; set; }
-		public float fadeDuration { get; set; }
-
-		public static ColorBlock defaultColorBlock
-		{
-			get
-			{
-				ColorBlock block = new ColorBlock();
-				block.normalColor = new Color(1f, 1f, 1f, 1f);
-				block.highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1f);
-				block.pressedColor = new Color(0.78f, 0.78f, 0.78f, 1f);
-				block.disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f);
-				block.colorMultiplier = 1f;
-				block.fadeDuration = 0.1f;
-				return block;
-			}
-		}
-	}
-
 	public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		public enum Transition
-		{
-			None,
-			ColorTint,
-			SpriteSwap,
-			Animation
-		}
-
 		private static readonly List<Selectable> s_List = new List<Selectable>();
 
 		static Selectable()
@@ -91,10 +57,6 @@ namespace UnityEngine.UI
 
 		[SerializeField]
 		private Navigation m_Navigation = Navigation.defaultNavigation;
-		[SerializeField]
-		private Transition m_Transition = Transition.ColorTint;
-		[SerializeField]
-		private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 		[SerializeField]
 		private Graphic m_TargetGraphic;
 		[SerializeField]
@@ -108,22 +70,7 @@ namespace UnityEngine.UI
 		[field: NonSerialized]
 		protected bool hasSelection { get; set; }
 
-		public static List<Selectable> allSelectables
-		{
-			get { return s_List; }
-		}
-
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
-		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
-		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-
-		public Image image
-		{
-			get { return m_TargetGraphic as Image; }
-			set { m_TargetGraphic = value; }
-		}
 
 		protected override void Awake()
 		{
@@ -246,15 +193,6 @@ namespace UnityEngine.UI
 					Navigate(eventData, FindSelectableOnDown());
 					break;
 			}
-		}
-
-		public virtual void Select()
-		{
-			if (EventSystem.current == null || EventSystem.current.alreadySelecting)
-			{
-				return;
-			}
-			EventSystem.current.SetSelectedGameObject(gameObject);
 		}
 
 		public virtual void OnPointerDown(PointerEventData eventData)

@@ -6,12 +6,6 @@ namespace UnityEngine
 		Wrap = 0,
 		Overflow = 1
 	}
-
-	public enum VerticalWrapMode
-	{
-		Truncate = 0,
-		Overflow = 1
-	}
 }
 
 namespace UnityEngine.UI
@@ -21,21 +15,11 @@ namespace UnityEngine.UI
 		[SerializeField]
 		protected string m_Text = string.Empty;
 		[SerializeField]
-		private Font m_Font;
-		[SerializeField]
 		private int m_FontSize = 14;
-		[SerializeField]
-		private FontStyle m_FontStyle = FontStyle.Normal;
 		[SerializeField]
 		private TextAnchor m_Alignment = TextAnchor.UpperLeft;
 		[SerializeField]
-		private bool m_RichText = true;
-		[SerializeField]
-		private bool m_BestFit;
-		[SerializeField]
 		private HorizontalWrapMode m_HorizontalOverflow = HorizontalWrapMode.Wrap;
-		[SerializeField]
-		private VerticalWrapMode m_VerticalOverflow = VerticalWrapMode.Truncate;
 		[SerializeField]
 		private float m_LineSpacing = 1f;
 
@@ -45,33 +29,12 @@ namespace UnityEngine.UI
 			set { m_Text = value ?? string.Empty; }
 		}
 
-		public Font font { get { return m_Font; } set { m_Font = value; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-		public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-		public bool supportRichText { get { return m_RichText; } set { m_RichText = value; } }
-		public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; } }
-		public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { m_HorizontalOverflow = value; } }
-		public VerticalWrapMode verticalOverflow { get { return m_VerticalOverflow; } set { m_VerticalOverflow = value; } }
-		public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
 
 		// A character is taken as half the font size wide, a line as 1.15 times it high (Arial's).
 		private float CharWidth
 		{
 			get { return m_FontSize * 0.5f; }
-		}
-
-		public virtual float preferredWidth
-		{
-			get
-			{
-				int longest = 0;
-				foreach (string line in m_Text.Split('\n'))
-				{
-					longest = Mathf.Max(longest, line.Length);
-				}
-				return longest * CharWidth;
-			}
 		}
 
 		public virtual float preferredHeight

@@ -58,7 +58,7 @@ namespace Game.Tests
 		{
 			using (GameSession s = new GameSession())
 			{
-					// Every answer is the first (helping George, then Jolene); the last line closed ends the game.
+				// Every answer is the first (helping George, then Jolene); the last line closed ends the game.
 				string play = NewGame + string.Concat(Enumerable.Repeat("press Return\nwait 2\n", 10));
 				// Return while the camera still zooms out is ignored.
 				string[] shown = Screens(s.Run(play + "press Return\nwait 1\nscreen\nwait 6\nscreen"));
@@ -94,7 +94,7 @@ namespace Game.Tests
 		{
 			using (GameSession s = new GameSession(false))
 			{
-					File.WriteAllText(Path.Combine(s.DataPath, "RitaStorySave.xml"), "<SaveData><SavedVariables>"
+				File.WriteAllText(Path.Combine(s.DataPath, "RitaStorySave.xml"), "<SaveData><SavedVariables>"
 					+ "<SaveVariableState name=\"ActiveStoryIndex\" value=\"0\"/><SaveVariableState name=\"DayNum\" value=\"2\"/>"
 					+ "<SaveVariableState name=\"ActiveSituationName\" value=\"Summary\"/><SaveVariableState name=\"GeorgeIsDead\" value=\"True\"/>"
 					+ "</SavedVariables></SaveData>");

@@ -90,7 +90,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ContinuingASummarySaveShowsTheBoardThenTheCreditsThenTheDayRewindNotice()
+		public void ContinuingASummarySaveShowsTheBoardThenTheCreditsThenTheDayRewindNoticeOnce()
 		{
 			using (GameSession s = new GameSession(false))
 			{
@@ -110,7 +110,13 @@ namespace Game.Tests
 				Assert.Contains("text GameCompleteMessage: Thank you for playing!", shown[1]);
 				Assert.StartsWith("MainMenu", shown[2]);
 				Assert.Contains("Day rewind unlocked!", shown[2]);
+				Assert.DoesNotContain("text Play", shown[2]);
 				Assert.Contains("text Play: Play", shown[3]);
+				// Leaving the credits again shows the title without the notice.
+				Application.LoadLevel("Credits");
+				string again = s.Run("wait 1\npress Escape\nwait 1\nscreen");
+				Assert.DoesNotContain("Day rewind unlocked!", again);
+				Assert.Contains("text Play: Play", again);
 			}
 		}
 

@@ -83,6 +83,7 @@ namespace Game.Tests
 				string shown = s.Run(Intro + "press Return\nwait 1\npress RightArrow\npress Return\npress Escape\nwait 1\n"
 					+ "press Return\nwait 1\npress DownArrow\npress Return\nwait 3\nscreen");
 				Assert.StartsWith("scene: Game", shown);
+				Assert.Contains("This cat followed me off the wreck. I'm calling it", shown);
 				Assert.Equal("1", Variable("ActiveStoryIndex"));
 				Assert.Equal("day1_start", Variable("ActiveSituationName"));
 			}
@@ -223,25 +224,6 @@ namespace Game.Tests
 				string saved = File.ReadAllText(GameSession.SettingsFile);
 				Assert.Contains("key=\"badgeUnlocked\" valueTypeStr=\"System.Boolean\" value=\"True\"", saved);
 				Assert.Contains("key=\"mainStoryCompleted\" valueTypeStr=\"System.Boolean\" value=\"True\"", saved);
-			}
-		}
-
-		[Fact]
-		public void LeavingTheEndCreditsTellsOnceThatDayRewindIsUnlocked()
-		{
-			using (GameSession s = new GameSession())
-			{
-				string leaveCredits = "wait 1\npress Escape\nwait 1\nscreen\n";
-				s.Run(Intro);
-				Application.LoadLevel("Credits");
-				string first = s.Run(leaveCredits + "press Return\nwait 1\nscreen");
-				Application.LoadLevel("Credits");
-				string[] shown = Screens(first + s.Run(leaveCredits));
-				Assert.Contains("Day rewind unlocked!", shown[0]);
-				Assert.DoesNotContain("text Play", shown[0]);
-				Assert.Contains("selected: Play", shown[1]);
-				Assert.DoesNotContain("Day rewind unlocked!", shown[2]);
-				Assert.Contains("text Play: Play", shown[2]);
 			}
 		}
 

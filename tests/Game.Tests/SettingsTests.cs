@@ -104,12 +104,13 @@ namespace Game.Tests
 			start.Environment["PERSISTENT_DATA_PATH"] = dataPath;
 			using (Process play = Process.Start(start))
 			{
-				play.StandardInput.WriteLine("quit");
+				play.StandardInput.Write("wait 2\nscreen\nquit\n");
 				play.StandardInput.Close();
 				string output = play.StandardOutput.ReadToEnd();
 				Assert.True(play.WaitForExit(60000));
 				Assert.Contains("Load Situation Direct:day2_start", output);
 				Assert.DoesNotContain("Load Situation Direct:-situation", output);
+				Assert.Contains("scene: Game\nselected: none\ntext DayCounter: Day 2", output);
 			}
 			if (Directory.Exists(dataPath))
 			{

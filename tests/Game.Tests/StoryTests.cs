@@ -12,9 +12,9 @@ namespace Game.Tests
 		internal const string AnswerGeorge = "wait 3\npress Return\nwait 1\n{0}press Return\nwait 2\npress Return\nwait 2\n";
 
 		// What the main menu does for New Game and Continue.
-		internal static string StartFromMenu(GameSession session, GameLogic.GameLoadTypes type, string script, StoryManager.StoryTypes story = StoryManager.StoryTypes.RitaStory)
+		internal static string StartFromMenu(GameSession session, GameLogic.GameLoadTypes type, string script)
 		{
-			GameLogic.SetupFromMainMenu(type, story);
+			GameLogic.SetupFromMainMenu(type, StoryManager.StoryTypes.RitaStory);
 			Application.LoadLevel("Game");
 			return session.Run(script);
 		}
@@ -90,18 +90,6 @@ namespace Game.Tests
 				Assert.Contains("text DialogText: Rita, I couldn't sleep. Every noise sounds like the water rising. Will you sit with me a while?", shown);
 				Assert.Contains("text ActorName: Jolene", shown);
 				Assert.False(arrow.talkObject.gameObject.activeSelf);
-			}
-		}
-
-		[Fact]
-		public void TheStoryChosenInTheMenuIsTheOneThatStarts()
-		{
-			using (GameSession session = new GameSession(false))
-			{
-				string shown = StartFromMenu(session, GameLogic.GameLoadTypes.NewGameFromMenu, "wait 3\nscreen", StoryManager.StoryTypes.IndieIslandStory);
-				Assert.Contains("text ActorName: Teddy", shown);
-				Assert.Contains("This cat followed me off the wreck. I'm calling it", shown);
-				Assert.Equal((int)StoryManager.StoryTypes.IndieIslandStory, GlobalStorage.Instance.WorldData.VariableSystem.GetVariableByIndex("ActiveStoryIndex").GetValNumber());
 			}
 		}
 	}

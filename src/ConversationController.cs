@@ -187,7 +187,8 @@ public class ConversationController
 		UIManager.instance.WorldUIOverlayManager.optionsBubble.DoAutoChoice();
 		UIManager.instance.WorldUIOverlayManager.actionBubble.DoAutoChoice();
 		
-		isAutoCloseTimerInProgress = false;
+		// Also drops the timers of the other timed choices, so none of them fires later.
+		CancelAutoClose();
 		
 		if(autoChoice == null)
 		{

@@ -34,6 +34,9 @@ namespace Game.Tests
 
 				s.Run("wait 4");
 				Assert.True(ArrowOn("George").talkObject.gameObject.activeSelf);
+				// Brace it! gets a later timer too: Jump clear!'s picks, and Brace it!'s must not close the line after it.
+				DialogEntryObject brace = GlobalStorage.Instance.ConversationController.GetConversationByGroupNameAndTitle("Day2", "Wreck").Dialog[2];
+				typeof(DialogEntryObject).GetProperty("AutoCloseTimer").SetValue(brace, 4f);
 				shown = s.Run("press Return\nwait 1\nscreen\npress Return\nwait 1\nscreen\nwait 3.5\nscreen");
 				string[] screens = shown.Split("scene: ");
 				Assert.Contains("text DialogText: Rita, get away from there! That mast is coming down!\ntext ActorName: George", screens[1]);

@@ -104,7 +104,11 @@ public class OptionsBubble : WorldUIOverlayItem {
 
 	void OnChoiceClicked (tk2dUIItem uiItem)
 	{
-		ChoiceSelected(GetChoiceFromUIItem(uiItem));
+		// As with the keys in Update: only while choices are open and nothing is picked yet.
+		if(isTakingInput && pickedEntry == null)
+		{
+			ChoiceSelected(GetChoiceFromUIItem(uiItem));
+		}
 	}
     public virtual void ChoiceSelected(DialogEntryObject choice)
     {

@@ -56,8 +56,8 @@ namespace Game.Tests
 				Assert.Contains("text Option2: Not right now.", shown);
 				Assert.DoesNotContain("text DialogText", shown);
 
-				// Up from the first choice wraps round to the last.
-				shown = session.Run("press UpArrow\nwait 0.2\npress Return\nwait 2\nscreen");
+				// Up from the first choice wraps round to the last; a click on it while the pick is pending adds nothing.
+				shown = session.Run("press UpArrow\nwait 0.2\npress Return\nclick Option2\nwait 2\nscreen");
 				Assert.Contains("text DialogText: Not right now, I have to find water first.", shown);
 				Assert.Contains("text ActorName: Rita", shown);
 				Assert.DoesNotContain("text Option", shown);

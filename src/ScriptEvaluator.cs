@@ -213,6 +213,7 @@ public class ScriptEvaluator
         if (leftSide == null || rightSide == null)
         {
             Debug.LogError("Evaluating Left Side or Right Side is null:" + conditionStr);
+            return false;
         }
 
         result = Evaluate(leftSide, rightSide, eType);
@@ -270,8 +271,7 @@ public class ScriptEvaluator
         {
             if (evaluator == EvaluatorType.EqualTo)
             {
-                // The unboxing casts assume rightSide has the same type. A null rightSide with a
-                // non-null left side throws here.
+                // The unboxing casts assume rightSide has the same type.
                 result = ((int)leftSide == (int)rightSide);
             }
             else if (evaluator == EvaluatorType.NotEqualTo)

@@ -71,6 +71,8 @@ namespace Game.Tests
 			{
 				string shown = StartFromMenu(session, GameLogic.GameLoadTypes.NewGameFromMenu, string.Format(AnswerGeorge, "press DownArrow\nwait 0.2\n") + "screen");
 				Assert.False(GlobalStorage.Instance.WorldData.SituationSystem.GetSituationVariableByIndex("RoofFixed").GetValBoolean());
+				// A side that can't be read, here a float, makes the condition false.
+				Assert.False(ScriptEvaluator.EvaluateConditions("SituationVariable[\"RoofFixed\"] == 0.5"));
 				Assert.Equal(WeatherManager.WeatherTypes.Rain, WeatherManager.WeatherType);
 				Assert.Contains("text DialogText: The roof still leaks, and now the rain has started.", shown);
 			}

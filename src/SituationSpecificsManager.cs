@@ -60,7 +60,7 @@ public class SituationSpecificsManager : MonoBehaviour {
         {
             string situationShortName = ConvertSituationFullNameToShortName(situationFullName);
             // The old group is switched off before the lookup. On an unknown name nothing stays
-            // active and the stored full name keeps the old value.
+            // active.
             DeactivateActivateSituation();
             bool result = InternalSetActiveSituation(situationShortName, true);
             if (result == true)
@@ -119,8 +119,6 @@ public class SituationSpecificsManager : MonoBehaviour {
 
     public void DeactivateActivateSituation()
     {
-        // activeSituationFullName is not cleared here, so calling SetActiveSituation again with
-        // that name is skipped.
         if (activeSituationName != string.Empty)
         {
             InternalSetActiveSituation(activeSituationName, false);
@@ -130,6 +128,7 @@ public class SituationSpecificsManager : MonoBehaviour {
                 InternalSetActiveSituation(activeSituationChildren[i], false);
             }
             activeSituationName = string.Empty;
+            activeSituationFullName = string.Empty;
             activeSituationChildren.Clear();
         }
     }

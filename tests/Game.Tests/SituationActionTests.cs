@@ -131,5 +131,22 @@ namespace Game.Tests
 				Assert.Equal("day2_start", SituationController.currBaseSituation.ID);
 			}
 		}
+
+		[Fact]
+		public void ASituationsGroupComesBackOnAfterASituationWithoutOne()
+		{
+			using (GameSession s = new GameSession(false))
+			{
+				GameObject specifics = new GameObject("Specifics");
+				GameObject day1 = new GameObject("day1", typeof(SituationSpecificGroup));
+				day1.transform.parent = specifics.transform;
+				SituationSpecificsManager manager = specifics.AddComponent<SituationSpecificsManager>();
+				manager.SetActiveSituation("day1_start");
+				manager.SetActiveSituation("gotos");
+				Assert.False(day1.activeSelf);
+				manager.SetActiveSituation("day1_start");
+				Assert.True(day1.activeSelf);
+			}
+		}
 	}
 }

@@ -743,11 +743,11 @@ public class ConversationSystem : ParseSystem
 
                 while (reader.Read(ACTOR_TAG))
                 {
-                    // Unlike the other Fields checks, a self-closing Fields element is not skipped
-                    // here.
+                    // A self-closing Fields element holds no fields, and ConvertXMLFieldsToDictionary
+                    // would read past it looking for the closing tag.
                     if (reader.tagName == FIELDS_TAG && reader.isOpeningTag)
                     {
-                        fields = ConvertXMLFieldsToDictionary(reader);
+                        fields = reader.isSelfClosingTag ? new Dictionary<string, string>() : ConvertXMLFieldsToDictionary(reader);
                     }
                 }
 

@@ -679,11 +679,11 @@ public class ConversationSystem : ParseSystem
     }
 
     /// <summary>
-    /// Maps curly single and double quotes to straight ASCII quotes. It does not touch U+2018.
+    /// Maps curly single and double quotes to straight ASCII quotes.
     /// </summary>
     private static string CleanupDialogText(string str)
     {
-        return str.Replace('\u201B', '\'').Replace('\u201C', '"').Replace('\u201D', '"').Replace('\u201E', '"').Replace('\u2019', '\'');
+        return str.Replace('\u201B', '\'').Replace('\u201C', '"').Replace('\u201D', '"').Replace('\u201E', '"').Replace('\u2018', '\'').Replace('\u2019', '\'');
     }
 
     private static string RemoveXMLFormating(string str)

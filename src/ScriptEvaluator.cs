@@ -637,7 +637,7 @@ public class ScriptEvaluator
                 else
                 {
                     string conversationGroupName = string.Empty;
-                    if (owningDialogEntryObj != null)
+                    if (owningDialogEntryObj != null && arrayIndex != "previous")
                     {
                         conversationGroupName = owningDialogEntryObj.ConversationGroupName;
                     }
@@ -655,8 +655,8 @@ public class ScriptEvaluator
                     }
 
                     // The group name comes from the owning dialog entry, or from the last
-                    // conversation when running without one. The same numeric ID can mean
-                    // different conversations depending on the caller.
+                    // conversation for "previous" or when running without one. The same numeric
+                    // ID can mean different conversations depending on the caller.
                     convoObj = GlobalStorage.Instance.WorldData.ConversationSystem.GetConversationByGroupNameAndID(conversationGroupName, arrayIndexInt);
 
                     string propertyStr = side.Substring(side.IndexOf("]") + 1);

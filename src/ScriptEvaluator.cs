@@ -730,7 +730,8 @@ public class ScriptEvaluator
                         else
                         {
                             // "Variable[...].WasSet" reads the flag instead of the value. The
-                            // specialCase flag keeps the value from overwriting it below.
+                            // specialCase flag keeps the value from overwriting it below, and
+                            // keeps a write to the flag from setting the value.
                             if (side.EndsWith("WasSet"))
                             {
                                 specialCase = true;
@@ -791,7 +792,7 @@ public class ScriptEvaluator
                     
                     // Writes succeed only when the runtime type of the value matches the variable
                     // type. An int never goes into a Text variable and a float is refused.
-                    if (isSetter == true)
+                    if (isSetter == true && specialCase == false)
                     {
                         if (varObj != null)
                         {

@@ -120,9 +120,9 @@ public class DialogEntryObject:ConversationBaseObject{
 	/// <summary>
 	/// Replaces each {name} with the named variable's value, looking in the world variables first
 	/// and then in the current situation's local variables. {+name} also capitalizes the first
-	/// character of the whole resulting text, not just the inserted value. For example, "hi {+who}"
-	/// with who set to "sam" gives "Hi sam". An unknown name ends the loop, so that placeholder and
-	/// any after it are left as written.
+	/// character of the inserted value. For example, "hi {+who}" with who set to "sam" gives
+	/// "hi Sam". An unknown name ends the loop, so that placeholder and any after it are left as
+	/// written.
 	/// </summary>
 	public static string CustomTextOutputFormatting(string text)
 	{

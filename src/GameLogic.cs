@@ -609,9 +609,10 @@ public class GameLogic : MonoBehaviour
         SituationEditorDebug.NotReadyForSituationEditor();
 
         // These statics outlive the scene reload below, so StateAndVariableLoading in the next
-        // Awake picks the matching restore path.
+        // Awake picks the matching restore path. The reload is no menu start, so it keeps them.
         loadFromSaveData = !isTestingState;
         loadFromTestingSaveData = isTestingState;
+        activeGameStartType = GameLoadTypes.TestingDirect;
 
         // The running situation is ended and the dialog is closed before ClearGame destroys the
         // parent object and the global storage they use.

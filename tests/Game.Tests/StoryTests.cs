@@ -34,6 +34,10 @@ namespace Game.Tests
 				Assert.Contains("day1_start", save);
 				Assert.Contains("<SaveVariableState name=\"StartingBuildNumber\" value=\"1\" />", save);
 
+				// A reload from the save, in a game the menu started new, restores the checkpoint too.
+				Object.FindObjectOfType<GameLogic>().reloadFromSaveStateOnLateUpdate = true;
+				Assert.Contains("text DialogText: George says the roof is fixed.", session.Run("wait 3\nscreen"));
+
 				session.Run("press Escape\nwait 0.5\nclick QuitToMenu\nwait 1");
 				shown = StartFromMenu(session, GameLogic.GameLoadTypes.ContinueGameFromMenu, "wait 3\nscreen");
 				// Resumed at the checkpoint module with the saved answer, not at George's question.

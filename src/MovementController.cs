@@ -220,7 +220,10 @@ public abstract class MovementController : MonoBehaviour
 		// don't compound.
 		this.movementSpeed = storedMovementSpeed*(percentageOfOriginal/100.0f);
 		
-		navMeshAgent.speed = this.movementSpeed;
+		if(navMeshAgent != null)
+		{
+			navMeshAgent.speed = this.movementSpeed;
+		}
 	}
 	
 	protected void MoveVelocity(Vector3 dir)

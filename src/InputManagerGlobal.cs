@@ -49,7 +49,8 @@ public class InputManagerGlobal : MonoBehaviour
 	#region private methods
 	void Awake()
 	{
-		if (instance == null)
+		// The getter may have stored this one already, found before its Awake ran.
+		if (instance == null || instance == this)
 		{
 			instance = this;
 			DontDestroyOnLoad(gameObject);

@@ -16,6 +16,7 @@ public class AwarenessWorldUnitInfoObject
         IsVisible = false;
 
         FlagDirectImpact = false;
+        ColliderCount = 1;
     }
 
     public WorldUnit WorldUnit
@@ -46,6 +47,15 @@ public class AwarenessWorldUnitInfoObject
     /// Set by a direct hit and cleared on the next check, which counts the unit as visible once.
     /// </summary>
     public bool FlagDirectImpact
+    {
+        get;
+        set;
+    }
+
+    /// <summary>
+    /// How many of the unit's colliders are inside the awareness sphere.
+    /// </summary>
+    public int ColliderCount
     {
         get;
         set;

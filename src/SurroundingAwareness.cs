@@ -36,7 +36,8 @@ public class SurroundingAwareness : MonoBehaviour
     private float AngleToWorldItem(Vector2 pos1, Vector2 pos2)
     {
         Vector2 rhs = pos2 - pos1;
-        Vector2 from = -base.transform.right;
+        // The positions are x and z, so the axis is too.
+        Vector2 from = new Vector2(-base.transform.right.x, -base.transform.right.z);
         float angle = Vector2.Angle(rhs, from);
         if (Vector3.Cross(rhs, from).z > 0f)
         {
@@ -139,11 +140,16 @@ public class SurroundingAwareness : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds 30 degrees while already visible; e.g. 180 becomes 210, accepting angles under 105 or
-    /// over 255. A total of 360 or more sees all around.
+    /// Nothing beyond the visible range is seen. Adds 30 degrees while already visible; e.g. 180
+    /// becomes 210, accepting angles under 105 or over 255. A total of 360 or more sees all around.
     /// </summary>
     private bool CheckIsVisible(WorldUnit worldUnit, bool wasPrevVisible)
     {
+        Vector3 offset = worldUnit.transform.position - base.transform.position;
+        if (new Vector2(offset.x, offset.z).magnitude > this.visibleRange)
+        {
+            return false;
+        }
         float visibleViewAngle = this.visibleViewAngle;
         if (wasPrevVisible)
         {
@@ -276,7 +282,16 @@ public class SurroundingAwareness : MonoBehaviour
         WorldUnit worldUnitFromCollider = this.GetWorldUnitFromCollider(c);
         if (this.IsWorldUnitValid(worldUnitFromCollider))
         {
-            this.AddToRange(worldUnitFromCollider);
+            // A unit of several colliders is tracked once, until its last collider leaves.
+            AwarenessWorldUnitInfoObject item = this.GetAwarenessWorldUnitObjectFromWorldUnit(worldUnitFromCollider);
+            if (item == null)
+            {
+                this.AddToRange(worldUnitFromCollider);
+            }
+            else
+            {
+                item.ColliderCount++;
+            }
         }
     }
 
@@ -285,7 +300,15 @@ public class SurroundingAwareness : MonoBehaviour
         WorldUnit worldUnitFromCollider = this.GetWorldUnitFromCollider(c);
         if (this.IsWorldUnitValid(worldUnitFromCollider))
         {
-            this.RemoveFromRange(worldUnitFromCollider);
+            AwarenessWorldUnitInfoObject item = this.GetAwarenessWorldUnitObjectFromWorldUnit(worldUnitFromCollider);
+            if (item != null && item.ColliderCount > 1)
+            {
+                item.ColliderCount--;
+            }
+            else
+            {
+                this.RemoveFromRange(worldUnitFromCollider);
+            }
         }
     }
 

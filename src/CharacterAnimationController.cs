@@ -116,9 +116,18 @@ public class CharacterAnimationController : AnimationController
 	/// </summary>
 	public void SetBoneAnimation(BoneAnimation boneAnimation)
 	{
-		// Trigger registration happened in OnEnable against the previous animation, so swapping
-		// here does not move the delegate.
+		// Trigger registration happened in OnEnable against the previous animation, so while
+		// enabled the delegate moves to the new one.
+		bool isRegistered = enabled && gameObject.activeInHierarchy;
+		if (isRegistered)
+		{
+			OnDisable();
+		}
 		this.boneAnimation = boneAnimation;
+		if (isRegistered)
+		{
+			OnEnable();
+		}
 	}
 	
 	/// <summary>

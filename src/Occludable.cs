@@ -165,9 +165,13 @@ public class Occludable : MonoBehaviour
 			}
 		}
 		
-		if(shadowPlane != null){
-			shadowPlane.GetComponent<Renderer>().enabled = false;
-		} 
+		// Each tk2d visual has its own shadow plane.
+		for(int i = 0; i < visuals.Length; i++){
+			Transform plane = visuals[i].transform.FindChild("shadowPlane");
+			if(plane != null){
+				plane.GetComponent<Renderer>().enabled = false;
+			}
+		}
 	}
 	
 	/// <summary>

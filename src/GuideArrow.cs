@@ -140,6 +140,8 @@ public class GuideArrow : MonoBehaviour
 		{
 			playerTransform = GlobalStorage.Instance.WorldData.PlayerSurvivor.transform;
 			targetTransform = t;
+			// A new target is neared anew, even if the last one was reached.
+			isNearTarget = false;
 			// A lowercase "focus" child is tried first, then "Focus". Without either, the overlay
 			// anchors to the target itself.
 			Transform focpoint = t.Find("focus");
@@ -194,6 +196,7 @@ public class GuideArrow : MonoBehaviour
 		{
 			playerTransform = GlobalStorage.Instance.WorldData.PlayerSurvivor.transform;
 			targetArea = a;
+			isNearTarget = false;
 			targetTransform = null;
 			overlayArrow.ClearPosition();
 			overlayArrow.gameObject.SetActive(false);

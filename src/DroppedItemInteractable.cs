@@ -35,6 +35,8 @@ public class DroppedItemInteractable : Interactable {
 	public void SetAndCreateItem(PickupableItem item)
 	{
 		this.item = item;
+		// Stops Start from cloning a second visual on top of this one.
+		autoCreateItem = false;
 		AutoCreateVisualObject();
 	}
 

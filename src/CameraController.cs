@@ -123,7 +123,8 @@ public class CameraController : MonoBehaviour {
     /// </summary>
     void SetupShiftLocation() {
         if (!isMovementTweenInProgress) {
-            shiftCenterPos = shiftTransform.position;
+            // The base, not the shifted child, so a shift already made does not add up.
+            shiftCenterPos = this.transform.position;
         } else {
             shiftCenterPos = tweenDestination;
         }

@@ -29,6 +29,8 @@ public class WaterDepthManager : MonoBehaviour {
 		triggerEvents.OnExitTrigger  -= SomethingExited;
 	}
 	void Update() {
+		// A destroyed controller sends no exit, so it is dropped here.
+		contents.RemoveAll(mc => mc == null);
 		for (int i = 0; i < contents.Count; i++) {
 			Vector2 p = new Vector2(contents[i].transform.position.x, contents[i].transform.position.z);
 			Vector4 edge = polygon.GetClosestEdgeToPoint(p);

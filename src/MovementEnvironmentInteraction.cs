@@ -45,12 +45,11 @@ public class MovementEnvironmentInteraction : MonoBehaviour
 		
 		if(shakeTime > 0.0f){
 			Go.to(transform, shakeTime / 2.0f,
-			      new GoTweenConfig().localRotation(localEuler));
+			      new GoTweenConfig().localRotation(localEuler).onComplete(t => isInteractionInProgress = false));
 		}
 		else{
 			transform.localEulerAngles = localEuler;
+			isInteractionInProgress = false;
 		}
-		
-		isInteractionInProgress = false;
 	}
 }

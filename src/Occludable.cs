@@ -53,6 +53,12 @@ public class Occludable : MonoBehaviour
 		}
 	}
 	
+	void OnDisable(){
+		
+		// Disabling stops the fade coroutine, so a later call may start another.
+		isTweenInProgress = false;
+	}
+	
 	/// <summary>
 	/// Only one fade coroutine runs at a time. A direction change mid-fade is picked up by the
 	/// running loop.

@@ -24,6 +24,12 @@ public class SheenMaterialController : MonoBehaviour {
 		if (instance == null)
 		    instance = this;
 	}
+
+	void OnDestroy () 
+	{
+		// The copy is this controller's own, so it goes with it.
+		Destroy( sheenMat );
+	}
 	
 	// Update is called once per frame
 	void Update () 

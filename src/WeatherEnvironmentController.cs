@@ -36,9 +36,8 @@ public class WeatherEnvironmentController : MonoBehaviour {
 	#region MonoBehavior Methods
 	
 	void OnEnable() {
-		// Catches up with weather set before enabling; Normal is skipped because currSetWeather
-		// already starts as Normal.
-		if(WeatherManager.WeatherType != WeatherManager.WeatherTypes.Normal) {
+		// Catches up with weather changed before enabling or while disabled, Normal included.
+		if(WeatherManager.WeatherType != currSetWeather) {
 			ChangeWeather(WeatherManager.WeatherType);
 		}
 		

@@ -83,7 +83,7 @@ public class WorldData
             if (actorObject.IsPlayer)
             {
                 // Only one survivor may be marked player; extras are logged as errors.
-                if (this.playerSurvivorID <= 0)
+                if (this.playerSurvivorID < 0)
                 {
                     this.playerSurvivorID = actorObject.ID;
                 }

@@ -55,6 +55,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnInputManagerReadBeforeItsAwakeIsKeptAcrossScenes()
+		{
+			using (GameSession s = new GameSession(false))
+			{
+				// Another object's Awake may read Instance first: the getter finds the scene's manager before its own Awake.
+				InputManagerGlobal manager = PlayerLoop.Build(() =>
+				{
+					InputManagerGlobal m = new GameObject("InputManagerGlobal").AddComponent<InputManagerGlobal>();
+					Assert.Same(m, InputManagerGlobal.Instance);
+					return m;
+				});
+				Application.LoadLevel("MainMenu");
+				s.Run("wait 1");
+				Assert.True(manager != null);
+				Assert.Same(manager, InputManagerGlobal.Instance);
+			}
+		}
+
+		[Fact]
 		public void TitleOptionsAudioExtrasAndBackByKeys()
 		{
 			using (GameSession s = new GameSession())

@@ -39,6 +39,15 @@ namespace Game.Tests
 				Rect bounds = GlobalStorage.Instance.WorldData.MainCameraController.GetCollisionCameraAreaBounds(Player.position);
 				Assert.Equal(bounds.xMin + SurvivorController.AREA_BOUND_RIGHT_LEFT_BUFFER, Player.position.x, 1);
 				Assert.InRange(Player.position.x, 17f, 18f);
+
+				// With the view shifted after her, setting the shift's center offset again leaves it where it is.
+				CameraController rig = GlobalStorage.Instance.WorldData.MainCameraController;
+				rig.SetXAxisShiftMultipler(2f);
+				s.Run("wait 2");
+				Vector3 settled = rig.Cam.transform.position;
+				rig.SetShiftCenterOffsetX(0f);
+				s.Run("wait 2");
+				Assert.Equal(settled.x, rig.Cam.transform.position.x, 2);
 			}
 		}
 

@@ -53,6 +53,12 @@ public class Occludable : MonoBehaviour
 		}
 	}
 	
+	void OnDisable(){
+		
+		// Disabling stops the fade coroutine, so a later call may start another.
+		isTweenInProgress = false;
+	}
+	
 	/// <summary>
 	/// Only one fade coroutine runs at a time. A direction change mid-fade is picked up by the
 	/// running loop.
@@ -165,9 +171,13 @@ public class Occludable : MonoBehaviour
 			}
 		}
 		
-		if(shadowPlane != null){
-			shadowPlane.GetComponent<Renderer>().enabled = false;
-		} 
+		// Each tk2d visual has its own shadow plane.
+		for(int i = 0; i < visuals.Length; i++){
+			Transform plane = visuals[i].transform.FindChild("shadowPlane");
+			if(plane != null){
+				plane.GetComponent<Renderer>().enabled = false;
+			}
+		}
 	}
 	
 	/// <summary>

@@ -312,7 +312,7 @@ namespace Situations
                 }
 
                 // Applied before the alive check, so a dead NPC still gets its lock-Y change.
-                if (setLockY)
+                if (setLockY && _mcObj != null)
                 {
                     _mcObj.SetLockYPosition(lockY);
                 }
@@ -340,9 +340,8 @@ namespace Situations
                     }
                 }
 
-                // Guarded on the survivor component but calls the Attacker, so both must be
-                // present.
-                if (setShowWeapon && _survivorObj != null)
+                // Only a survivor with an Attacker shows or hides its weapon.
+                if (setShowWeapon && _survivorObj != null && _attackerObj != null)
                 {
                     _attackerObj.SetIsWeaponShown(showWeapon);
                 }
@@ -359,22 +358,22 @@ namespace Situations
                     }
                 }
 
-                // Uses the target's Interactable, falling back to its direct parent's; if neither
-                // has one, nothing happens.
-                if (moveAndInteractString != string.Empty)
+                // A survivor uses the target's Interactable, falling back to its direct parent's;
+                // if the target is missing or neither has one, nothing happens.
+                if (moveAndInteractString != string.Empty && _survivorObj != null)
                 {
                     string movetarget = ParseVariables(moveAndInteractString, arg1Value);
                     Interactable inObj = null;
                     GameObject targetObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(movetarget);
 
-                    inObj = targetObj.GetComponent<Interactable>();
+                    inObj = targetObj != null ? targetObj.GetComponent<Interactable>() : null;
                     if (inObj != null)
                     {
                         _survivorObj.MoveToAndInteract(inObj);
                     }
                     else
                     {
-                        if (targetObj.transform.parent != null)
+                        if (targetObj != null && targetObj.transform.parent != null)
                         {
                             inObj = targetObj.transform.parent.gameObject.GetComponent<Interactable>();
                         }
@@ -391,7 +390,11 @@ namespace Situations
                 {
                     string attackTarg = ParseVariables(attackTargetString, arg1Value);
                     GameObject targObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(attackTarg);
-                    if (_attackerObj != null)
+                    if (targObj == null)
+                    {
+                        Debug.LogError("Couldn't get unique world object's transform: " + attackTarg);
+                    }
+                    else if (_attackerObj != null)
                     {
                         _attackerObj.SetTarget(targObj.transform);
                     }
@@ -424,7 +427,10 @@ namespace Situations
                         if (isSwimming)
                         {
                             _actObj.MainAnimationState = CharacterAnimationController.MainAnimationStates.Swimming;
-                            _survivorObj.InteractableObj.SetFocusHeight(1.31f);
+                            if (_survivorObj != null)
+                            {
+                                _survivorObj.InteractableObj.SetFocusHeight(1.31f);
+                            }
                         }
                         else
                         {
@@ -434,7 +440,10 @@ namespace Situations
                             {
                                 _actObj.MainAnimationState = CharacterAnimationController.MainAnimationStates.Default;
                             }
-                            _survivorObj.InteractableObj.SetFocusHeight(2.3f);
+                            if (_survivorObj != null)
+                            {
+                                _survivorObj.InteractableObj.SetFocusHeight(2.3f);
+                            }
                         }
                         
                         
@@ -453,7 +462,10 @@ namespace Situations
                         {
                             _actObj.MainAnimationState = CharacterAnimationController.MainAnimationStates.Sitting;
                             _movementObj.IsMovementEnabled = false;
-                            _survivorObj.InteractableObj.SetFocusHeight(1.7f);
+                            if (_survivorObj != null)
+                            {
+                                _survivorObj.InteractableObj.SetFocusHeight(1.7f);
+                            }
                         }
                         else
                         {
@@ -464,7 +476,10 @@ namespace Situations
                                 _actObj.MainAnimationState = CharacterAnimationController.MainAnimationStates.Default;
                                 _movementObj.IsMovementEnabled = true;
                             }
-                            _survivorObj.InteractableObj.SetFocusHeight(2.3f);
+                            if (_survivorObj != null)
+                            {
+                                _survivorObj.InteractableObj.SetFocusHeight(2.3f);
+                            }
                         }
                     }
                     else
@@ -491,7 +506,10 @@ namespace Situations
                         {
                             _actObj.MainAnimationState = CharacterAnimationController.MainAnimationStates.Sleeping;
                             _movementObj.IsMovementEnabled = false;
-                            _survivorObj.InteractableObj.SetFocusHeight(1.1f);
+                            if (_survivorObj != null)
+                            {
+                                _survivorObj.InteractableObj.SetFocusHeight(1.1f);
+                            }
                         }
                         else
                         {
@@ -499,11 +517,17 @@ namespace Situations
                             // focus height, since sitting was applied just before.
                             if (setIsSitting && isSitting)
                             {
-                                _survivorObj.InteractableObj.SetFocusHeight(1.7f);
+                                if (_survivorObj != null)
+                                {
+                                    _survivorObj.InteractableObj.SetFocusHeight(1.7f);
+                                }
                             }
                             else
                             {
-                                _survivorObj.InteractableObj.SetFocusHeight(2.3f);
+                                if (_survivorObj != null)
+                                {
+                                    _survivorObj.InteractableObj.SetFocusHeight(2.3f);
+                                }
                             }
                             
                             if (_actObj.MainAnimationState == CharacterAnimationController.MainAnimationStates.Sleeping)
@@ -580,10 +604,10 @@ namespace Situations
                     }
                 }
 
-                // Checked against the survivor but writes through the animation controller.
+                // Only a survivor with an animation controller can be tied.
                 if (setIsTied)
                 {
-                    if (_survivorObj != null)
+                    if (_survivorObj != null && _actObj != null)
                     {
                         _actObj.IsTied = isTied;
                     }
@@ -598,9 +622,12 @@ namespace Situations
                     string animation = ParseVariables(animationString, arg1Value);
                     if(animation.ToLower() == "DeathQuick".ToLower())
                     { 
-                        _attackableObj.Die(true);
+                        if (_attackableObj != null)
+                        {
+                            _attackableObj.Die(true);
+                        }
                     }
-                    else
+                    else if (_actObj != null)
                     {
                         if (_actObj != null)
                         {

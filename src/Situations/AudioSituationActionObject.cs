@@ -87,8 +87,8 @@ namespace Situations
                     if (followUniqueWorldElChildIndex >= 0)
                     {
                         // Transform.GetChild throws when there is no child at that index rather
-                        // than returning null.
-                        followedTransform = followedTransform.GetChild(followUniqueWorldElChildIndex);
+                        // than returning null, so the child count is checked first.
+                        followedTransform = followUniqueWorldElChildIndex < followedTransform.childCount ? followedTransform.GetChild(followUniqueWorldElChildIndex) : null;
                         if (followedTransform == null)
                         {
                             Debug.Log("Child of follow uniqueworldelement could not be found");

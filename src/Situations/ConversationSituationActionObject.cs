@@ -236,6 +236,7 @@ namespace Situations
 						}
 						else
 						{
+							convoIDInt = -1;
 							Debug.LogWarning("Unable to find conversation by the title:" + conversationID + " in group:" + conversationGroupName );
 						}
 					}

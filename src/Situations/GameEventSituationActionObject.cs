@@ -54,11 +54,14 @@ namespace Situations
 		}
 
 		/// <summary>
-		/// Any completed game event triggers onComplete, not only this action's type.
+		/// Only a completed game event of this action's type triggers onComplete.
 		/// </summary>
 		private void GameEventCompleted( GameEventTypes type )
 		{
-			HandleEventOccurring( EVENT_ON_COMPLETE, string.Empty );
+			if( type == gameEventType )
+			{
+				HandleEventOccurring( EVENT_ON_COMPLETE, string.Empty );
+			}
 		}
 
 		public override string GetShortActionName()

@@ -59,7 +59,7 @@ namespace Situations
                 // For example, with name = "alice" and arg1 "bob", "{+name} met {arg1}" gives
                 // "Alice met bob".
                 string withoutPlus = substr;
-                if (substr[0] == '+')
+                if (substr.Length > 0 && substr[0] == '+')
                 {
                     substr = substr.Substring(1);
                     capitalize = true;
@@ -89,7 +89,7 @@ namespace Situations
 
                 if (!foundTarget)
                     Debug.LogError("{Module: " + ModuleObj.ID + ", Action:" + ModuleObj.Actions.IndexOf(this) + "} Couldn't find '" + substr + "' as either a Local Variable in " + SituationController.currBaseSituation.ID + " or as a regular variable -> " + input);
-                else if (capitalize && replacement != string.Empty)
+                else if (capitalize && !string.IsNullOrEmpty(replacement))
                 {
                     replacement = Char.ToUpper(replacement[0]) + replacement.Substring(1);
 

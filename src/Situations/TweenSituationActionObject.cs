@@ -73,6 +73,7 @@ namespace Situations
         {
             // Eval Target
             string evaluatedTarget = ParseVariables(targetName, arg1Value);
+            tempTargetTween = null;
 
             // Get Game Object relative to Target
             GameObject targetGameObject = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(evaluatedTarget);

@@ -145,8 +145,8 @@ namespace Situations
 
                 GameObject holdObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(holdName);
                 // GetComponentsInChildren includes the holder's own transform and searches the
-                // whole subtree; the first transform named childName wins.
-                Transform[] kids = holdObj.GetComponentsInChildren<Transform>();
+                // whole subtree, inactive children too; the first transform named childName wins.
+                Transform[] kids = holdObj != null ? holdObj.GetComponentsInChildren<Transform>(true) : new Transform[0];
                 Transform kid = null;
                 if (kids.Length > 0)
                 {
@@ -213,7 +213,7 @@ namespace Situations
                     {
                         // Get Interactable on game obj
                         GameObject iObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(iWith);
-                        Interactable interactable = iObj.GetComponent<Interactable>();
+                        Interactable interactable = iObj != null ? iObj.GetComponent<Interactable>() : null;
 
                         // get survivor
                         SurvivorController survivor = wObj.GetComponent<SurvivorController>();
@@ -331,7 +331,7 @@ namespace Situations
                                 string childName = parentNameEval.Split('/')[1];
 
                                 GameObject holdObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(parentNameActual);
-                                Transform[] kids = holdObj.GetComponentsInChildren<Transform>();
+                                Transform[] kids = holdObj != null ? holdObj.GetComponentsInChildren<Transform>() : new Transform[0];
                                 Transform kid = null;
                                 if (kids.Length > 0)
                                 {
@@ -440,7 +440,8 @@ namespace Situations
                             // General Case
                             else
                             {
-                                relToTranform = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(relTo).transform;
+                                GameObject relToObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(relTo);
+                                relToTranform = relToObj != null ? relToObj.transform : null;
                             }
 
                             if (relToTranform != null)
@@ -471,9 +472,10 @@ namespace Situations
                             {
                                 // Movement-controlled elements are teleported through the
                                 // controller after their current move target is cancelled; a local
-                                // position is converted to world space first with TransformPoint.
+                                // position is converted to world space first with the parent's
+                                // TransformPoint.
                                 mcc.StopMovingToTarget();
-                                mcc.Teleport(mcc.transform.TransformPoint(newPos));
+                                mcc.Teleport(mcc.transform.parent != null ? mcc.transform.parent.TransformPoint(newPos) : newPos);
                             }
                             else
                             {
@@ -526,7 +528,7 @@ namespace Situations
 
                     // Indexing the Animation component by clip name yields null when no such clip
                     // exists, which is logged instead of played.
-                    if (animComponent[animName] != null)
+                    if (animComponent != null && animComponent[animName] != null)
                     {
                         wObj.GetComponent<Animation>().Play(animName);
                     }

@@ -131,5 +131,21 @@ namespace Game.Tests
 				Assert.Equal("day2_start", SituationController.currBaseSituation.ID);
 			}
 		}
+
+		[Fact]
+		public void ActionsOnTargetsThatLackWhatTheyNeedDoTheRestAndGoOn()
+		{
+			using (GameSession s = new GameSession())
+			{
+				StartSituation(s, "actions", "wait 1");
+				Assert.Contains("Debug Log Action: Ran through", s.Log);
+				Assert.Equal(CharacterAnimationController.MainAnimationStates.Sitting, GameObject.Find("Boar").GetComponent<MovementComplexController>().CharacterAnimController.MainAnimationState);
+				Assert.Equal(-1, Survivor("George").InteractableObj.ConversationID);
+				Assert.True(GameObject.Find("Crate").transform.Find("GroundPoint").gameObject.activeSelf);
+				Assert.Equal(1f, Survivor("Steve").transform.position.x, 3);
+				// Only the dialogs' closing, not the fade's, completes the first game event.
+				Assert.DoesNotContain(s.Log, l => l.Contains("closed again"));
+			}
+		}
 	}
 }

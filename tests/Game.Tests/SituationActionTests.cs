@@ -137,7 +137,7 @@ namespace Game.Tests
 		{
 			using (GameSession s = new GameSession())
 			{
-				StartSituation(s, "actions", "wait 1");
+				StartSituation(s, "actions", "wait 2");
 				Assert.Contains("Debug Log Action: Ran through", s.Log);
 				Assert.Equal(CharacterAnimationController.MainAnimationStates.Sitting, GameObject.Find("Boar").GetComponent<MovementComplexController>().CharacterAnimController.MainAnimationState);
 				Assert.Equal(-1, Survivor("George").InteractableObj.ConversationID);

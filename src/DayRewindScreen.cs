@@ -308,8 +308,12 @@ public class DayRewindScreen : MenuScreen
 		tmpDayNumBtn.transform.SetParent(dayNumGroup, false);
 		// Replaces "(Clone)" with the day number, so the new-game button is named after day 1.
 		tmpDayNumBtn.name = tmpDayNumBtn.name.Replace("(Clone)", num.ToString());
+		// A click may come from the pointer on a button other than the selected one, so the
+		// button's own day is made current first.
+		int index = dayNumButtons.Count;
 		tmpDayNumBtn.GetComponent<Button>().onClick.AddListener(
 			delegate() {
+				RestoreDayVariables(index);
 				ShowDialog();
 			});
 		dayNumButtons.Add(tmpDayNumBtn);

@@ -21,16 +21,19 @@ public class MenuButtonSway : MonoBehaviour
 	void Awake()
 	{
 
-		// Only the button named "MenuPlay" sways from the start.
+		// Only the button named "MenuPlay" sways from the start; its hovers resume this tween.
 		if(this.gameObject.name == "MenuPlay")
+		{
 			t = Go.to( transform, 0.5f, new GoTweenConfig().localEulerAngles( new Vector3(0,0,3), true).setEaseType( GoEaseType.QuadInOut ).setIterations( -1, GoLoopType.PingPong ));
+			swayBegan = true;
+		}
 		
 	}
 
 	void Update()
 	{
-		// The action input clicks this button every frame it is reported as pressed.
-		if(InputManagerGlobal.Instance.IsActionPressed)
+		// The action input clicks this button, when hovered, every frame it is reported as pressed.
+		if(InputManagerGlobal.Instance.IsActionPressed && swayingItem.IsOver)
 		{
 			swayingItem.uiItem.SimulateClick();
 		}

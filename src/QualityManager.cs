@@ -717,9 +717,9 @@ public class QualityManager
 	
 	public static Resolution ChangeResolution(bool up, bool isFullscreen)
 	{
-		// The index is looked up using the live fullscreen state, but the list used comes from the
-		// isFullscreen argument. The two only agree when they match.
-		int index = GetResolutionArrayIndex(Screen.width, Screen.height, Screen.fullScreen);
+		// The index is looked up in the list of the isFullscreen argument, the list it then steps
+		// through.
+		int index = GetResolutionArrayIndex(Screen.width, Screen.height, isFullscreen);
 		Resolution outputResolution;
 
 		List<CustomResolution> resolutionList;
@@ -755,8 +755,9 @@ public class QualityManager
 		{
 			Debug.LogWarning("Current Resolution not found in list of valid resolutions:" + Screen.width + "," + Screen.height);
 
-			// When the current size is not listed, this jumps to the smallest entry in the list.
-			outputResolution = resolutionList[0].GetResolution();
+			// When the current size is not listed, this jumps to the smallest entry in the list, or
+			// to the windowed fallback when the list is empty.
+			outputResolution = (resolutionList.Count > 0) ? resolutionList[0].GetResolution() : defaultFallbackWindowedResolution.GetResolution();
 		}
 
 		SetResolution(outputResolution);

@@ -159,6 +159,47 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ChangingTheResolutionStepsThroughTheListOfTheModeAsked()
+		{
+			using (GameSession s = new GameSession())
+			{
+				// Windowed at 1920x1080, a step down the fullscreen list lands on the size below it there.
+				s.Run(Intro);
+				QualityManager.SetFullscreen(false);
+				QualityManager.SetResolution(new Resolution { width = 1920, height = 1080 });
+				Assert.Equal(1600, QualityManager.ChangeResolution(false, true).width);
+			}
+			using (GameSession s = new GameSession(false))
+			{
+				// A monitor with no mode wider than 3:2 offers none for fullscreen: the windowed fallback.
+				Screen.SetModes(1024, 768, 1280, 1024);
+				PlayerLoop.LoadFirstScene();
+				s.Run(Intro);
+				Assert.Equal(1024, QualityManager.ChangeResolution(true, true).width);
+				Assert.False(Screen.fullScreen);
+			}
+		}
+
+		[Fact]
+		public void ActionClicksNoSwayButtonThatIsNotHovered()
+		{
+			using (GameSession s = new GameSession(false))
+			{
+				int clicks = 0;
+				foreach (string name in new[] { "MenuPlay", "MenuOptions" })
+				{
+					tk2dUIUpDownHoverButton button = new GameObject(name).AddComponent<tk2dUIUpDownHoverButton>();
+					button.uiItem = button.gameObject.AddComponent<tk2dUIItem>();
+					button.uiItem.OnClick += () => clicks++;
+					button.gameObject.AddComponent<MenuButtonSway>().swayingItem = button;
+				}
+				// Nothing hovers here, so the press clicks neither button.
+				s.Run("press Return\nwait 0.1");
+				Assert.Equal(0, clicks);
+			}
+		}
+
+		[Fact]
 		public void ControlsScreenShowsTheKeys()
 		{
 			using (GameSession s = new GameSession())
@@ -227,23 +268,39 @@ namespace Game.Tests
 			}
 		}
 
+		// A completed main story and a save of day 2; returns the keys from the title to the day rewind screen.
+		private static string ToDayRewind(GameSession s)
+		{
+			WriteSettings(s, Setting("mainStoryCompleted", "Boolean", "True"));
+			WriteRitaSave(s);
+			PlayerLoop.LoadFirstScene();
+			return Intro + "press Return\nwait 1\npress DownArrow\npress DownArrow\npress DownArrow\npress Return\nwait 1\n";
+		}
+
 		[Fact]
 		public void DayRewindContinuesFromTheChosenDay()
 		{
 			using (GameSession s = new GameSession(false))
 			{
-				WriteSettings(s, Setting("mainStoryCompleted", "Boolean", "True"));
-				WriteRitaSave(s);
-				PlayerLoop.LoadFirstScene();
 				// Cancel is the warning's default: the first Return goes back to the days.
-				string[] shown = Screens(s.Run(Intro + "press Return\nwait 1\npress DownArrow\npress DownArrow\npress DownArrow\npress Return\nwait 1\n"
-					+ "screen\npress Return\nwait 0.5\npress Return\nwait 0.5\nscreen\npress Return\nwait 0.5\npress LeftArrow\npress Return\nwait 3\nscreen"));
+				string[] shown = Screens(s.Run(ToDayRewind(s) + "screen\npress Return\nwait 0.5\npress Return\nwait 0.5\nscreen\npress Return\nwait 0.5\npress LeftArrow\npress Return\nwait 3\nscreen"));
 				Assert.Contains("selected: DayNumButton2", shown[0]);
 				Assert.Contains("text DayNum: 1", shown[0]);
 				Assert.Contains("selected: DayNumButton2", shown[1]);
 				Assert.DoesNotContain("Confirm", shown[1]);
 				Assert.StartsWith("Game", shown[2]);
 				Assert.Equal("day2_start", Variable("ActiveSituationName"));
+			}
+		}
+
+		[Fact]
+		public void ClickingADayButtonOffersThatDay()
+		{
+			using (GameSession s = new GameSession(false))
+			{
+				// The keys leave day 2 selected; the pointer clicks day 1, which is a new game.
+				s.Run(ToDayRewind(s) + "click DayNumButton1\nwait 0.5\npress LeftArrow\npress Return\nwait 3");
+				Assert.Equal("day1_start", Variable("ActiveSituationName"));
 			}
 		}
 	}

@@ -17,6 +17,7 @@ namespace UnityEngine
 	{
 		static int m_Width, m_Height;
 		static bool m_FullScreen;
+		static int[] m_Modes;
 
 		static Screen()
 		{
@@ -41,7 +42,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				int[] sizes = { 1024, 768, 1280, 720, 1280, 800, 1366, 768, 1600, 900, 1920, 1080 };
+				int[] sizes = m_Modes;
 				Resolution[] list = new Resolution[sizes.Length / 2];
 				for (int i = 0; i < list.Length; i++)
 				{
@@ -49,6 +50,12 @@ namespace UnityEngine
 				}
 				return list;
 			}
+		}
+
+		/// <summary>For tests only: the monitor's modes, as width and height pairs, until the next reset.</summary>
+		public static void SetModes(params int[] sizes)
+		{
+			m_Modes = sizes;
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
@@ -63,6 +70,7 @@ namespace UnityEngine
 			m_Width = 1280;
 			m_Height = 720;
 			m_FullScreen = false;
+			m_Modes = new[] { 1024, 768, 1280, 720, 1280, 800, 1366, 768, 1600, 900, 1920, 1080 };
 		}
 	}
 }

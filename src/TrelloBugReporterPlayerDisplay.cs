@@ -123,6 +123,9 @@ public class TrelloBugReporterPlayerDisplay : MonoBehaviour
         {
             isSending = true;
             uploadingMessageLabel.text = "Uploading...";
+            // A failure shown for an earlier try swapped the labels, so they are swapped back.
+            uploadingMessageLabel.gameObject.SetActive(true);
+            failureUploadMessageLabel.gameObject.SetActive(false);
             ShowSendingScreen();
             if (attachScreenshot)
             {
@@ -169,6 +172,7 @@ public class TrelloBugReporterPlayerDisplay : MonoBehaviour
         // The file must be fully written before ReportBug reads it, so the caller waits here until
         // the encoder reports done.
         while (!encoder.isDone) { yield return null; }
+        Destroy(encodingTexture2D);
     }
 
     private void ReportBug(String titleText, String descriptionText, String screenshotFilePath)

@@ -227,13 +227,16 @@ namespace Game.Tests
 			using (StandInServers servers = Serve("OTHER_KEY", "OTHER_TOKEN"))
 			{
 				string[] shown = Screens(s.Run(NewGame + "press F1\nwait 0.5\nset Description Stuck\nclick Submit\nscreen\n"
-					+ "set Title Stuck\nclick Submit\nwait 1\nscreen\nwait 1.5\nscreen\npress Escape\nwait 0.5\nscreen"));
+					+ "set Title Stuck\nclick Submit\nwait 1\nscreen\nwait 1.5\nscreen\nclick Submit\nscreen\nwait 3\npress Escape\nwait 0.5\nscreen"));
 
 				Assert.Contains("text ErrorMessage: Error: Missing Title", shown[0]);
 				Assert.Contains("text FailureMessage: Upload failed", shown[1]);
 				Assert.Contains("text ErrorMessage: Error performing trello api", shown[2]);
 				Assert.Contains("text Heading: Report a bug", shown[2]);
-				Assert.DoesNotContain("Report a bug", shown[3]);
+				// A retry shows it is uploading, not the earlier failure.
+				Assert.Contains("text UploadingMessage: Uploading...", shown[3]);
+				Assert.DoesNotContain("Upload failed", shown[3]);
+				Assert.DoesNotContain("Report a bug", shown[4]);
 				Assert.Equal(1f, Time.timeScale);
 				Assert.Empty(servers.Trello.Cards);
 			}

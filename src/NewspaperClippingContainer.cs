@@ -107,19 +107,19 @@ public class NewspaperClippingContainer : MonoBehaviour {
 	private string CleanupText(string str) {
 		// Turns typographic quotes into plain ASCII quotes, for example when the font has no
 		// glyphs for them.
-		return str.Replace('‛', '\'').Replace('“', '"').Replace('”', '"').Replace('„', '"').Replace('’', '\'');
+		return str.Replace('‘', '\'').Replace('‛', '\'').Replace('“', '"').Replace('”', '"').Replace('„', '"').Replace('’', '\'');
 	}
 
 	/// <summary>
-	/// The pivot moves to the centre only while the rotation is set, then goes back. The rotation
-	/// replaces any earlier angle rather than adding to it.
+	/// A rect turns around its pivot when drawn, so the clipping is moved back by as much as the
+	/// rotation carries its centre. The rotation replaces any earlier angle rather than adding to it.
 	/// </summary>
 	public void RotateClipAroundCenter(float rotate) {
 		RectTransform rect = this.GetComponent<RectTransform>();
-		Vector2 origPivot = rect.pivot;
-		rect.pivot = new Vector2(0.5f, 0.5f);
+		Vector3 pivotToCenter = Vector3.Scale(new Vector2(0.5f, 0.5f) - rect.pivot, rect.sizeDelta);
+		Vector3 center = rect.TransformPoint(pivotToCenter);
 
 		rect.localRotation = Quaternion.Euler(new Vector3(0, 0, rotate));
-		rect.pivot = origPivot;
+		rect.position += center - rect.TransformPoint(pivotToCenter);
 	}
 }

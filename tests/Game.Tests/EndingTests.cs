@@ -200,5 +200,20 @@ namespace Game.Tests
 				Assert.DoesNotContain(s.Log, l => l.StartsWith("Error"));
 			}
 		}
+
+		[Fact]
+		public void ClippingTurnsAroundItsCentreWhateverItsPivot()
+		{
+			using (GameSession s = new GameSession(false))
+			{
+				RectTransform rect = new GameObject("Clipping").AddComponent<RectTransform>();
+				rect.pivot = new Vector2(0f, 1f);
+				rect.sizeDelta = new Vector2(300f, 100f);
+				Vector3 centre = rect.TransformPoint(new Vector3(150f, -50f, 0f));
+				rect.gameObject.AddComponent<NewspaperClippingContainer>().RotateClipAroundCenter(10f);
+				Assert.Equal(10f, rect.localEulerAngles.z, 3);
+				Assert.True(Vector3.Distance(centre, rect.TransformPoint(new Vector3(150f, -50f, 0f))) < 0.01f);
+			}
+		}
 	}
 }

@@ -125,6 +125,7 @@ public class InfographicBuilder : MonoBehaviour {
 				tex.Apply();
 				Color[] texColor = tex.GetPixels();
 				mainTex.SetPixels(Screen.width * i, 0, (int)(Screen.width * percentRemaining), Screen.height, texColor);
+				Destroy(tex);
 			}
 		}
 

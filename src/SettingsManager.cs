@@ -136,11 +136,10 @@ public class SettingsManager
 			{
 				XmlSerializer lSerilizedVersion = new XmlSerializer(typeof(SettingData));
 
-				Stream lSteam = new FileStream(filePath, FileMode.Open);
-
-				settings = lSerilizedVersion.Deserialize(lSteam) as SettingData;
-
-				lSteam.Close();
+				using(Stream lSteam = new FileStream(filePath, FileMode.Open))
+				{
+					settings = lSerilizedVersion.Deserialize(lSteam) as SettingData;
+				}
 			} 
 			catch (Exception anException) 
 			{

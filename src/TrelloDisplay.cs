@@ -851,6 +851,7 @@ public class TrelloDisplay : MonoBehaviour
         {
             yield return null;
         }
+        Destroy(encodingTexture2D);
 
         ReportBug();        
     }

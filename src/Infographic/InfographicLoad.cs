@@ -123,13 +123,11 @@ namespace Infographic
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(InfographicData));
 
-				// The stream is closed only if Deserialize succeeds. If it throws, the stream is
-				// left open.
-				Stream readStream = new FileStream(filePath, FileMode.Open);
-
-				infographicData = serializer.Deserialize(readStream) as InfographicData;
-
-				readStream.Close();
+				// The stream is closed whether or not Deserialize throws.
+				using (Stream readStream = new FileStream(filePath, FileMode.Open))
+				{
+					infographicData = serializer.Deserialize(readStream) as InfographicData;
+				}
 
 			}
 

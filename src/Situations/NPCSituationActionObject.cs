@@ -629,14 +629,11 @@ namespace Situations
                     }
                     else if (_actObj != null)
                     {
-                        if (_actObj != null)
+                        // Melee and throw animations also set an angry face; the check is
+                        // case-sensitive.
+                        if (animation.Contains("Melee") || animation.Contains("Throw"))
                         {
-                            // Melee and throw animations also set an angry face; the check is
-                            // case-sensitive.
-                            if (animation.Contains("Melee") || animation.Contains("Throw"))
-                            {
-                                _actObj.AnimateFace("angry", false);
-                            }
+                            _actObj.AnimateFace("angry", false);
                         }
 
                         // Any other string goes straight to the animation FSM as an event name.

@@ -698,14 +698,14 @@ public class SituationSystem : ParseSystem {
 		bool val_isPlaying = (isPlaying.ToLower() == bool.TrueString.ToLower());
 		// Presence of isLooping is tracked apart from its value, so the action can tell "set to
 		// false" from "not given".
-		bool repeatNodeChanged = reader.attributeDictionary.ContainsKey("isLooping");
+		bool setIsLooping = reader.attributeDictionary.ContainsKey("isLooping");
 		string isLooping = reader.attributeDictionary.GetValueOrDefault<string, string>("isLooping", string.Empty);
 		bool val_isLooping = (isLooping.ToLower() == bool.TrueString.ToLower());
-		// The volume attribute's presence marks usesFade, and its value defaults to 1 when absent.
-		bool usesFade = reader.attributeDictionary.ContainsKey("volume");
-		float fadeTimeSeconds = StringExtensions.ParseFloatInvariantCulture(reader.attributeDictionary.GetValueOrDefault<string, string>("volume", "1"));
+		// The volume attribute's presence marks setVolume, and its value defaults to 1 when absent.
+		bool setVolume = reader.attributeDictionary.ContainsKey("volume");
+		float volume = StringExtensions.ParseFloatInvariantCulture(reader.attributeDictionary.GetValueOrDefault<string, string>("volume", "1"));
 		
-		return new AudioSituationActionObject(id, val_isMusic, worldElementName, audioFileName, val_isPlaying, val_isLooping, fadeTimeSeconds, repeatNodeChanged, usesFade);
+		return new AudioSituationActionObject(id, val_isMusic, worldElementName, audioFileName, val_isPlaying, val_isLooping, volume, setIsLooping, setVolume);
 	}
 
 	private NPCSituationActionObject ParseActionNPC(string id, TinyXmlReader reader)

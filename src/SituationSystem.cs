@@ -567,9 +567,9 @@ public class SituationSystem : ParseSystem {
 		// on an unknown name.
 		if(action != string.Empty)
 			{
-			object enum_length = (ConversationSituationActionObject.ActionTypes)System.Enum.Parse(typeof(ConversationSituationActionObject.ActionTypes), action, true);
+			object enum_length = System.Enum.Parse(typeof(ConversationSituationActionObject.ActionTypes), action, true);
 			if(enum_length != null){
-				convSituationType = (ConversationSituationActionObject.ActionTypes)((int) enum_length);
+				convSituationType = (ConversationSituationActionObject.ActionTypes)enum_length;
 			} else {
 				Debug.LogError("Unknown Conversation Situation Action Type:" + action);
 			}
@@ -649,7 +649,7 @@ public class SituationSystem : ParseSystem {
 		}
 		// Enum.Parse here is case-sensitive and throws on an empty or unknown name, so the empty
 		// check above only logs before the exception.
-		GameEventSituationActionObject.GameEventTypes getEnum = (GameEventSituationActionObject.GameEventTypes)((int) System.Enum.Parse(typeof(GameEventSituationActionObject.GameEventTypes), eventType));
+		GameEventSituationActionObject.GameEventTypes getEnum = (GameEventSituationActionObject.GameEventTypes)System.Enum.Parse(typeof(GameEventSituationActionObject.GameEventTypes), eventType);
 		GameEventSituationActionObject gesao = new GameEventSituationActionObject(id, getEnum);
 		
 		string attr = string.Empty;

@@ -567,9 +567,9 @@ public class SituationSystem : ParseSystem {
 		// on an unknown name.
 		if(action != string.Empty)
 			{
-			object enum_length = System.Enum.Parse(typeof(ConversationSituationActionObject.ActionTypes), action, true);
-			if(enum_length != null){
-				convSituationType = (ConversationSituationActionObject.ActionTypes)enum_length;
+			object parsedActionType = System.Enum.Parse(typeof(ConversationSituationActionObject.ActionTypes), action, true);
+			if(parsedActionType != null){
+				convSituationType = (ConversationSituationActionObject.ActionTypes)parsedActionType;
 			} else {
 				Debug.LogError("Unknown Conversation Situation Action Type:" + action);
 			}

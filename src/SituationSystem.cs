@@ -410,7 +410,7 @@ public class SituationSystem : ParseSystem {
 	private GameTimeSituationActionObject ParseActionGameTime(string id, TinyXmlReader reader)
 	{
 		string attr = string.Empty;
-		bool hasFreeze = false, hasFreezeGameTime = false;
+		bool hasFreeze = false, freezeGameTime = false;
 		bool hasTimeChange = false;
 		bool hasFreezeAtHour = false;
 		int freezeAtHour = 0;
@@ -435,7 +435,7 @@ public class SituationSystem : ParseSystem {
 				hasFreeze = true;
 				// Boolean attributes compared this way are case-insensitive "true"; any other
 				// text, including "1" or "yes", means false.
-				hasFreezeGameTime = (attrVal.ToLower() == bool.TrueString.ToLower());
+				freezeGameTime = (attrVal.ToLower() == bool.TrueString.ToLower());
 				break;
 			case "freezeAtHour":
 				hasFreezeAtHour = true;
@@ -460,7 +460,7 @@ public class SituationSystem : ParseSystem {
 		// was present, so an absent attribute leaves the object's own default.
 		GameTimeSituationActionObject so = new GameTimeSituationActionObject(id, GameTimeSituationActionObject.GameTimeChangeTypes.FastForward);
 		if(hasFreeze){
-			so.SetFreezeGameTime(hasFreezeGameTime);
+			so.SetFreezeGameTime(freezeGameTime);
 		}
 		if(hasTimeChange){
 			so.SetTime(timeVal);

@@ -407,7 +407,7 @@ public class ConversationSystem : ParseSystem
 
         string title = string.Empty;
         string bubbleOrStr;
-        bool bNoName = true;
+        bool isActorNameVisible = true;
         DialogEntryObject.BubbleOrientation bubbleOrientation = DialogEntryObject.BubbleOrientation.Unset;
 
         List<LinkConversationObject> outgoingLinks = new List<LinkConversationObject>();
@@ -465,16 +465,16 @@ public class ConversationSystem : ParseSystem
             // Lower-cased so that the "noname" prefix and the direction names match in any case.
             bubbleOrStr = allFieldsDict.GetValueOrDefault("BubbleOrientation", string.Empty).ToLower();
 
-            // The "noname" prefix clears bNoName and is stripped, so "NoNameLeft" gives Left with
+            // The "noname" prefix clears isActorNameVisible and is stripped, so "NoNameLeft" gives Left with
             // no name shown, and a bare "noname" gives Unset.
             if (bubbleOrStr.StartsWith("noname"))//Bubble
             {
-                bNoName = false;//Ignore name for NonameDialogBubble.
+                isActorNameVisible = false;//Ignore name for NonameDialogBubble.
                 bubbleOrStr = bubbleOrStr.Substring("noname".Length);
             }
             else
             {
-                bNoName = true;
+                isActorNameVisible = true;
             }
 
             if (bubbleOrStr == string.Empty)
@@ -620,12 +620,12 @@ public class ConversationSystem : ParseSystem
 
             if (bubbleOrStr.StartsWith("noname"))//Bubble
             {
-                bNoName = false;//Ignore name for NonameDialogBubble.
+                isActorNameVisible = false;//Ignore name for NonameDialogBubble.
                 bubbleOrStr = bubbleOrStr.Substring("noname".Length);
             }
             else
             {
-                bNoName = true; 
+                isActorNameVisible = true; 
             }
 
             if (bubbleOrStr == string.Empty)
@@ -650,7 +650,7 @@ public class ConversationSystem : ParseSystem
             }
         }
 
-        DialogEntryObject dEntry = new DialogEntryObject(eid, conversationGroupName, conversationID, isRoot, isGroup, actionType, condPriorityType, actorID, conversantID, menuText, dialogText, autoCloseTimer, delayBeforeOpening, shouldSuspendConvo, isActionDialog, emotion, isEndingNode, title, outgoingLinks, condStr, userScript, bubbleOrientation, bNoName);
+        DialogEntryObject dEntry = new DialogEntryObject(eid, conversationGroupName, conversationID, isRoot, isGroup, actionType, condPriorityType, actorID, conversantID, menuText, dialogText, autoCloseTimer, delayBeforeOpening, shouldSuspendConvo, isActionDialog, emotion, isEndingNode, title, outgoingLinks, condStr, userScript, bubbleOrientation, isActorNameVisible);
 
         return dEntry;
     }

@@ -696,8 +696,8 @@ public class ConversationController
 		// Skips nodes where someone talks to themselves and root nodes, which carry no line.
 		if (GlobalStorage.Instance.WorldData.Survivors != null && entry.Actor != entry.Conversant && !entry.IsRoot)
 		{
-			MovementController speaking = GlobalStorage.Instance.WorldData.GetSurvivorControllerByActorID(entry.Actor);
-			MovementController listening = GlobalStorage.Instance.WorldData.GetSurvivorControllerByActorID(entry.Conversant);
+			SurvivorController speaking = GlobalStorage.Instance.WorldData.GetSurvivorControllerByActorID(entry.Actor);
+			SurvivorController listening = GlobalStorage.Instance.WorldData.GetSurvivorControllerByActorID(entry.Conversant);
 
 			if (speaking != null && listening != null)
 			{
@@ -712,12 +712,12 @@ public class ConversationController
 				bool isSpeakingChairHiding = false, isListeningChairHiding = false;
 
 				// Seated non-player survivors keep their facing.
-				if ((speaking as SurvivorController).CharacterAnimController.IsSittingState && (speaking as SurvivorController) != GlobalStorage.Instance.WorldData.PlayerSurvivor)
+				if (speaking.CharacterAnimController.IsSittingState && speaking != GlobalStorage.Instance.WorldData.PlayerSurvivor)
 				{
 					isSpeakingChairHiding = true;
 				}
 
-				if ((listening as SurvivorController).CharacterAnimController.IsSittingState && (listening as SurvivorController) != GlobalStorage.Instance.WorldData.PlayerSurvivor)
+				if (listening.CharacterAnimController.IsSittingState && listening != GlobalStorage.Instance.WorldData.PlayerSurvivor)
 				{
 					isListeningChairHiding = true;
 				}
@@ -727,7 +727,7 @@ public class ConversationController
 
 				if (!isListeningChairHiding)
 				{
-					if (!(listening as SurvivorController).CharacterAnimController.IsSleepingState) //Sleeping character never attend.
+					if (!listening.CharacterAnimController.IsSleepingState) //Sleeping character never attend.
 						LookAt(listening, speaking);
 				}
 			}

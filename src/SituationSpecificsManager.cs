@@ -76,10 +76,10 @@ public class SituationSpecificsManager : MonoBehaviour {
     {
     }
 
-    private bool InternalSetActiveSituation(string situationFullName, bool activeState)
+    private bool InternalSetActiveSituation(string situationName, bool activeState)
     {
         SituationSpecificGroup specificsGroup = null;
-        bool situationExists = situationSpecificsGroupContainers.TryGetValue(situationFullName, out specificsGroup);
+        bool situationExists = situationSpecificsGroupContainers.TryGetValue(situationName, out specificsGroup);
         bool result = false;
         if ((situationExists == true) && (specificsGroup != null))
         {
@@ -102,7 +102,7 @@ public class SituationSpecificsManager : MonoBehaviour {
         }
         else
         {
-            Debug.LogWarning("No Situation by the name \"" + situationFullName+"\", this warning can be removed after testing");
+            Debug.LogWarning("No Situation by the name \"" + situationName+"\", this warning can be removed after testing");
         }
 
         return result;

@@ -104,8 +104,7 @@ public class SituationSystem : ParseSystem {
 
 	private void LoadAndParseSituationsOnTheFly(string situationID)
 	{
-		string fixedSituationID = situationID;
-		string singleXMLForSituation = ResourceLoader.LoadXMLFromResources(fixedSituationID, RESOURCES_FOLDER_PATH + StoryManager.GetStoryFolderFromStoryType(loadedStoryType) + XML_FOLDER);
+		string singleXMLForSituation = ResourceLoader.LoadXMLFromResources(situationID, RESOURCES_FOLDER_PATH + StoryManager.GetStoryFolderFromStoryType(loadedStoryType) + XML_FOLDER);
 		// This adds every situation found in that file, not only the one requested. A file that
 		// also holds an already-loaded id makes the Add in ParseData throw.
 		ParseData(singleXMLForSituation);

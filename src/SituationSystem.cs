@@ -533,14 +533,14 @@ public class SituationSystem : ParseSystem {
 			// logged and skipped rather than aborting.
 			string[] nodes = rawText.Split(',');
 			string[] obNode;
-			float obj;
+			float distanceRemaining;
 			pathNodes = new List<PathNode>();
 			for(int i = 0; i < nodes.Length; i++){
 				obNode = nodes[i].Split(':');
 				// A name containing ':' splits into more than two parts and is rejected.
 				if(obNode.Length == 2){
-					if(StringExtensions.TryParseFloatInvariantCulture(obNode[1], out obj)){
-						pathNodes.Add(new PathNode(obNode[0], obj));
+					if(StringExtensions.TryParseFloatInvariantCulture(obNode[1], out distanceRemaining)){
+						pathNodes.Add(new PathNode(obNode[0], distanceRemaining));
 					} else {
 						Debug.LogError("Unable to parse path distance remaining:"+ obNode[1]);
 					}

@@ -104,8 +104,7 @@ public class SituationSystem : ParseSystem {
 
 	private void LoadAndParseSituationsOnTheFly(string situationID)
 	{
-		string fixedSituationID = situationID;
-		string singleXMLForSituation = ResourceLoader.LoadXMLFromResources(fixedSituationID, RESOURCES_FOLDER_PATH + StoryManager.GetStoryFolderFromStoryType(loadedStoryType) + XML_FOLDER);
+		string singleXMLForSituation = ResourceLoader.LoadXMLFromResources(situationID, RESOURCES_FOLDER_PATH + StoryManager.GetStoryFolderFromStoryType(loadedStoryType) + XML_FOLDER);
 		// This adds every situation found in that file, not only the one requested. A file that
 		// also holds an already-loaded id makes the Add in ParseData throw.
 		ParseData(singleXMLForSituation);
@@ -410,7 +409,7 @@ public class SituationSystem : ParseSystem {
 	private GameTimeSituationActionObject ParseActionGameTime(string id, TinyXmlReader reader)
 	{
 		string attr = string.Empty;
-		bool hasFreeze = false, hasFreezeGameTime = false;
+		bool hasFreeze = false, freezeGameTime = false;
 		bool hasTimeChange = false;
 		bool hasFreezeAtHour = false;
 		int freezeAtHour = 0;
@@ -435,7 +434,7 @@ public class SituationSystem : ParseSystem {
 				hasFreeze = true;
 				// Boolean attributes compared this way are case-insensitive "true"; any other
 				// text, including "1" or "yes", means false.
-				hasFreezeGameTime = (attrVal.ToLower() == bool.TrueString.ToLower());
+				freezeGameTime = (attrVal.ToLower() == bool.TrueString.ToLower());
 				break;
 			case "freezeAtHour":
 				hasFreezeAtHour = true;
@@ -460,7 +459,7 @@ public class SituationSystem : ParseSystem {
 		// was present, so an absent attribute leaves the object's own default.
 		GameTimeSituationActionObject so = new GameTimeSituationActionObject(id, GameTimeSituationActionObject.GameTimeChangeTypes.FastForward);
 		if(hasFreeze){
-			so.SetFreezeGameTime(hasFreezeGameTime);
+			so.SetFreezeGameTime(freezeGameTime);
 		}
 		if(hasTimeChange){
 			so.SetTime(timeVal);
@@ -534,14 +533,14 @@ public class SituationSystem : ParseSystem {
 			// logged and skipped rather than aborting.
 			string[] nodes = rawText.Split(',');
 			string[] obNode;
-			float obj;
+			float distanceRemaining;
 			pathNodes = new List<PathNode>();
 			for(int i = 0; i < nodes.Length; i++){
 				obNode = nodes[i].Split(':');
 				// A name containing ':' splits into more than two parts and is rejected.
 				if(obNode.Length == 2){
-					if(StringExtensions.TryParseFloatInvariantCulture(obNode[1], out obj)){
-						pathNodes.Add(new PathNode(obNode[0], obj));
+					if(StringExtensions.TryParseFloatInvariantCulture(obNode[1], out distanceRemaining)){
+						pathNodes.Add(new PathNode(obNode[0], distanceRemaining));
 					} else {
 						Debug.LogError("Unable to parse path distance remaining:"+ obNode[1]);
 					}
@@ -567,9 +566,9 @@ public class SituationSystem : ParseSystem {
 		// on an unknown name.
 		if(action != string.Empty)
 			{
-			object enum_length = (ConversationSituationActionObject.ActionTypes)System.Enum.Parse(typeof(ConversationSituationActionObject.ActionTypes), action, true);
-			if(enum_length != null){
-				convSituationType = (ConversationSituationActionObject.ActionTypes)((int) enum_length);
+			object parsedActionType = System.Enum.Parse(typeof(ConversationSituationActionObject.ActionTypes), action, true);
+			if(parsedActionType != null){
+				convSituationType = (ConversationSituationActionObject.ActionTypes)parsedActionType;
 			} else {
 				Debug.LogError("Unknown Conversation Situation Action Type:" + action);
 			}
@@ -649,7 +648,7 @@ public class SituationSystem : ParseSystem {
 		}
 		// Enum.Parse here is case-sensitive and throws on an empty or unknown name, so the empty
 		// check above only logs before the exception.
-		GameEventSituationActionObject.GameEventTypes getEnum = (GameEventSituationActionObject.GameEventTypes)((int) System.Enum.Parse(typeof(GameEventSituationActionObject.GameEventTypes), eventType));
+		GameEventSituationActionObject.GameEventTypes getEnum = (GameEventSituationActionObject.GameEventTypes)System.Enum.Parse(typeof(GameEventSituationActionObject.GameEventTypes), eventType);
 		GameEventSituationActionObject gesao = new GameEventSituationActionObject(id, getEnum);
 		
 		string attr = string.Empty;
@@ -698,14 +697,14 @@ public class SituationSystem : ParseSystem {
 		bool val_isPlaying = (isPlaying.ToLower() == bool.TrueString.ToLower());
 		// Presence of isLooping is tracked apart from its value, so the action can tell "set to
 		// false" from "not given".
-		bool repeatNodeChanged = reader.attributeDictionary.ContainsKey("isLooping");
+		bool setIsLooping = reader.attributeDictionary.ContainsKey("isLooping");
 		string isLooping = reader.attributeDictionary.GetValueOrDefault<string, string>("isLooping", string.Empty);
 		bool val_isLooping = (isLooping.ToLower() == bool.TrueString.ToLower());
-		// The volume attribute's presence marks usesFade, and its value defaults to 1 when absent.
-		bool usesFade = reader.attributeDictionary.ContainsKey("volume");
-		float fadeTimeSeconds = StringExtensions.ParseFloatInvariantCulture(reader.attributeDictionary.GetValueOrDefault<string, string>("volume", "1"));
+		// The volume attribute's presence marks setVolume, and its value defaults to 1 when absent.
+		bool setVolume = reader.attributeDictionary.ContainsKey("volume");
+		float volume = StringExtensions.ParseFloatInvariantCulture(reader.attributeDictionary.GetValueOrDefault<string, string>("volume", "1"));
 		
-		return new AudioSituationActionObject(id, val_isMusic, worldElementName, audioFileName, val_isPlaying, val_isLooping, fadeTimeSeconds, repeatNodeChanged, usesFade);
+		return new AudioSituationActionObject(id, val_isMusic, worldElementName, audioFileName, val_isPlaying, val_isLooping, volume, setIsLooping, setVolume);
 	}
 
 	private NPCSituationActionObject ParseActionNPC(string id, TinyXmlReader reader)

@@ -63,9 +63,9 @@ public class CameraEffectsController : MonoBehaviour {
 				}
 			} else {
                 twirlEffect.angle -= Time.deltaTime * (twirlSpeed + bonusTwirl);
-				if (twirlEffect.angle < -120f) {
+				if (twirlEffect.angle < -TWIRL_RANGE) {
 					twirlForward = true;
-					twirlEffect.angle = -120f;
+					twirlEffect.angle = -TWIRL_RANGE;
 				}
 			}
 		}

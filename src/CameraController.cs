@@ -340,7 +340,7 @@ public class CameraController : MonoBehaviour {
 
         //-1,1 where 1 = playerPosX == focusCenter.x
         //-1 = player pos on the far left of camera, 1 is far right
-        float percentageOfDistanceX = -offsetX / ((a.width * xAxisShiftMultiplier / 2f) - 0.5f);
+        float percentageOfDistanceX = -offsetX / ((a.width * xAxisShiftMultiplier / 2f) - SurvivorController.AREA_BOUND_RIGHT_LEFT_BUFFER);
 
         //-1,1 where player pos equals center of the z Axis = 0
         //1 = top of the screen
@@ -349,9 +349,9 @@ public class CameraController : MonoBehaviour {
         // Behind-center and ahead-of-center use different margins (+0.3 and -5.5), so the z shift
         // is asymmetric.
         if (offsetZ <= 0f) {
-            percentageOfDistanceZ = -offsetZ / ((a.height * zAxisShiftMultiplier / 2f) - -0.3f);
+            percentageOfDistanceZ = -offsetZ / ((a.height * zAxisShiftMultiplier / 2f) - SurvivorController.AREA_BOUND_BOTTOM_BUFFER);
         } else {
-            percentageOfDistanceZ = -offsetZ / ((a.height * zAxisShiftMultiplier / 2f) - 5.5f);
+            percentageOfDistanceZ = -offsetZ / ((a.height * zAxisShiftMultiplier / 2f) - SurvivorController.AREA_BOUND_TOP_BUFFER);
         }
         percentageOfDistanceZ = Mathf.Clamp(percentageOfDistanceZ, -1f, 1f);
 
@@ -381,8 +381,8 @@ public class CameraController : MonoBehaviour {
 
         float offsetX = -(a.center.x - playerPos.x);
 
-        float halfWidth = (a.width / 2f) - 0.5f;
-        float halfAddedWidth = (a.width * xAxisShiftMultiplier / 2f) - 0.5f;
+        float halfWidth = (a.width / 2f) - SurvivorController.AREA_BOUND_RIGHT_LEFT_BUFFER;
+        float halfAddedWidth = (a.width * xAxisShiftMultiplier / 2f) - SurvivorController.AREA_BOUND_RIGHT_LEFT_BUFFER;
 
         float distFromCenter = halfWidth + offsetX;
 

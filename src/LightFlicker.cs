@@ -34,7 +34,7 @@ public class LightFlicker : MonoBehaviour
 			// Adds the overall brightness setting and doubles the effect
 			primaryLight.intensity = ((Mathf.Lerp(primaryLight.intensity * 0.5f, 
 			                                     Random.Range(minBrightness, maxBrightness), 
-			                                    Time.deltaTime * jitterLevel)) + Mathf.Clamp(QualityManager.GetBrightnessFloat()/3f,(float)0,float.MaxValue)) * 2;
+			                                    Time.deltaTime * jitterLevel)) + Mathf.Clamp(QualityManager.GetBrightnessFloat()/3f,0f,float.MaxValue)) * 2;
 			
 			if (extraLight)
 			{

@@ -147,7 +147,7 @@ public class Occludable : MonoBehaviour
 		shadowPlane.transform.localScale = localScale;
 		
 		// flip the tk2d sprite dimensions too
-		localScale = (Vector3)spr.scale;
+		localScale = spr.scale;
 		localScale.x *= -1.0f;
 		plane.scale = localScale;
 	}

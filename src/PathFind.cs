@@ -73,7 +73,7 @@ public class PathFind : MonoBehaviour
 		if(Physics.Raycast(transform.position, followTargeting.forward, out hit, frontRayDist)){
 			// Stops when the object directly ahead within 1 unit has a rigidbody named
 			// "PlayerSurvivor".
-			if(hit.collider.attachedRigidbody && (hit.collider.attachedRigidbody as Rigidbody).gameObject.name == "PlayerSurvivor"){
+			if(hit.collider.attachedRigidbody && hit.collider.attachedRigidbody.gameObject.name == "PlayerSurvivor"){
 				return true;
 			}
 		}

@@ -666,27 +666,27 @@ public class GameLogic : MonoBehaviour
 
         uiManager.WorldUIOverlayManager.CloseDialog();
 
-        ConversationController conditionalEventController = GlobalStorage.Instance.ConversationController;
+        ConversationController conController = GlobalStorage.Instance.ConversationController;
         ConversationController pickupsConversationController = GlobalStorage.Instance.PickupsConversationController;
         // Pickup conversations take priority over the main conversation, so a pickup line started
         // during a conversation is answered first.
         if (pickupsConversationController.GetActiveConversation() != null) {
             pickupsConversationController.DialogClicked();
         }
-        else if (conditionalEventController.GetActiveConversation() != null) {
-            conditionalEventController.DialogClicked();
+        else if (conController.GetActiveConversation() != null) {
+            conController.DialogClicked();
         }
     }
 
     private void DialogChoiceSelected(DialogEntryObject dialogEntryObj)
     {
         UIManager.instance.ReadyForButton = false;
-        ConversationController condEventController = GlobalStorage.Instance.PickupsConversationController;
+        ConversationController pickupsConversationController = GlobalStorage.Instance.PickupsConversationController;
         ConversationController conController = GlobalStorage.Instance.ConversationController;
         // Choices go to the pickups controller whenever it has an active conversation. Otherwise
         // they go to the main controller.
-        if (condEventController.GetActiveConversation() != null) {
-            condEventController.NextChoice(dialogEntryObj);
+        if (pickupsConversationController.GetActiveConversation() != null) {
+            pickupsConversationController.NextChoice(dialogEntryObj);
         }
         else {
             conController.NextChoice(dialogEntryObj);

@@ -29,17 +29,17 @@ public class MetalDetectorWeapon : Weapon
 	public void Beep()
 	{
 		beepParticle.Play();
-		AudioClip stickSnap = GameSounds.Instance.GetAudioClipByName("detectorTeddyBeeps");
-		if(stickSnap != null)
-		    AudioManager.Instance.Play2D(stickSnap, 1f);
+		AudioClip beepClip = GameSounds.Instance.GetAudioClipByName("detectorTeddyBeeps");
+		if(beepClip != null)
+		    AudioManager.Instance.Play2D(beepClip, 1f);
 	}
 
 	public void Detect()
 	{
 		detectParticle.Play();
-		AudioClip stickSnap = GameSounds.Instance.GetAudioClipByName("detectorTeddyBeeps");
-		if(stickSnap != null)
-		    AudioManager.Instance.Play2D(stickSnap, 1f);
+		AudioClip beepClip = GameSounds.Instance.GetAudioClipByName("detectorTeddyBeeps");
+		if(beepClip != null)
+		    AudioManager.Instance.Play2D(beepClip, 1f);
 	}
 	
 	#endregion

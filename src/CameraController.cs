@@ -403,7 +403,6 @@ public class CameraController : MonoBehaviour {
         Vector3 newPos = camActiveCenter;
         newPos.x = playerPos.x - aboveOriginal;
 
-        Vector3 diff = newPos;
-        return diff;
+        return newPos;
     }
 }

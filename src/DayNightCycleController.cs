@@ -133,11 +133,9 @@ public class DayNightCycleController : MonoBehaviour {
 
 		RenderSettings.ambientLight = ambientLight;
 
-		float intensityCalclation = fireIntensity;
-
 		if (fireLight != null)
 		{
-			fireLight.intensity = intensityCalclation * 2;
+			fireLight.intensity = fireIntensity * 2;
 			fireLight.enabled = fireIntensity > 0 ? true : false;
 
 			if (fireLight.enabled == true)

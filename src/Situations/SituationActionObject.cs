@@ -58,7 +58,7 @@ namespace Situations
                 bool capitalize = false;
                 // For example, with name = "alice" and arg1 "bob", "{+name} met {arg1}" gives
                 // "Alice met bob".
-                string withoutPlus = substr;
+                string tokenAsWritten = substr;
                 if (substr.Length > 0 && substr[0] == '+')
                 {
                     substr = substr.Substring(1);
@@ -98,7 +98,7 @@ namespace Situations
                 // Uses the token as written, including any '+', and replaces every copy of it. An
                 // unknown name becomes empty text, which also removes the token so the loop moves
                 // on.
-                outputStr = outputStr.Replace("{" + withoutPlus + "}", replacement);
+                outputStr = outputStr.Replace("{" + tokenAsWritten + "}", replacement);
 
             }
 

@@ -401,12 +401,12 @@ namespace Situations
 		/// Fires once with the title and once with "#" plus the ID, so listeners may match either
 		/// form.
 		/// </summary>
-		private void Dialog( ConversationObject convoObj, DialogEntryObject title )
+		private void Dialog( ConversationObject convoObj, DialogEntryObject dialogObj )
 		{
-			if( title != null )
+			if( dialogObj != null )
 			{
-				HandleEventOccurring( EVENT_ON_DIALOG, title.Title );
-				HandleEventOccurring( EVENT_ON_DIALOG, "#" + title.ID );
+				HandleEventOccurring( EVENT_ON_DIALOG, dialogObj.Title );
+				HandleEventOccurring( EVENT_ON_DIALOG, "#" + dialogObj.ID );
 			}
 		}
 

@@ -62,22 +62,22 @@ namespace Situations
             }
             else
             {
-                string eachWorldEl = ParseVariables(worldElementName, arg1Value);
+                string worldElName = ParseVariables(worldElementName, arg1Value);
                 int followUniqueWorldElChildIndex = -1;
                 // Only the exact suffix ".GetChild(0)" is understood. It makes the sound follow
                 // the element's first child.
-                if (eachWorldEl.EndsWith(".GetChild(0)") == true)
+                if (worldElName.EndsWith(".GetChild(0)") == true)
                 {
                     followUniqueWorldElChildIndex = 0;
-                    eachWorldEl = eachWorldEl.Remove(eachWorldEl.Length - ".GetChild(0)".Length); //remove
+                    worldElName = worldElName.Remove(worldElName.Length - ".GetChild(0)".Length); //remove
                 }
 
-                GameObject worldElObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(eachWorldEl);
+                GameObject worldElObj = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(worldElName);
                 // An empty element name plays the sound in 2D on purpose, so no error is logged
                 // for it.
-                if (worldElObj == null && eachWorldEl != string.Empty)
+                if (worldElObj == null && worldElName != string.Empty)
                 {
-                    Debug.LogError("Could not find unique world element by the name:" + eachWorldEl);
+                    Debug.LogError("Could not find unique world element by the name:" + worldElName);
                 }
 
                 Transform followedTransform = null;

@@ -254,9 +254,7 @@ namespace Situations
         public override object GetEvaluatedTarget(string arg1Value)
         {
             string evaluatedTargetName = ParseVariables(targetName, arg1Value);
-            GameObject _evaluatedTarget = null;
-            _evaluatedTarget = GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(evaluatedTargetName);
-            return _evaluatedTarget;
+            return GlobalStorage.Instance.WorldData.GetGameObjectByUniqueWorldElementID(evaluatedTargetName);
         }
         /// <summary>
         /// With onlyIfNamed, a target name that evaluates to blank or whitespace blocks attaching

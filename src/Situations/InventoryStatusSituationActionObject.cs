@@ -68,7 +68,7 @@ namespace Situations
         }
 
         /// <summary>
-        /// Would raise onInventoryChanged, but nothing shown subscribes it.
+        /// Would raise onInventoryChanged, but nothing subscribes it.
         /// </summary>
         private void GotChange()
         {
@@ -81,7 +81,7 @@ namespace Situations
 		}
 		
 		/// <summary>
-		/// Searches remainingItems, which nothing shown fills, so this returns null; first match
+		/// Searches remainingItems, which nothing fills, so this returns null; first match
 		/// wins on duplicate IDs.
 		/// </summary>
 		private InventoryStatusItemSituationObject GetItemObject(string id)

@@ -14,7 +14,7 @@ public class ChangeShadowsOnQuality : MonoBehaviour {
         int qualityInt = QualityManager.GetQualityLevelInt();
         // Quality levels 0 and 1 turn this light's shadows off; higher levels keep the scene
         // setting.
-        if (qualityInt == 0 || qualityInt == 1) {
+        if (qualityInt == (int)QualityManager.Qualities.Lowest || qualityInt == (int)QualityManager.Qualities.ShadowsLow) {
             modifyLight.shadows = LightShadows.None;
         }
     }

@@ -540,15 +540,15 @@ public class QualityManager
 		// "ERROR".
 		switch(GetQualityLevelInt())
 		{
-			case 0:
+			case (int)Qualities.Lowest:
 				return "OFF";
-			case 1:
+			case (int)Qualities.ShadowsLow:
 				return "LOW QUALITY";
-			case 2:
+			case (int)Qualities.ShadowsMedium:
 				return "MID QUALITY";
-			case 3:
+			case (int)Qualities.ShadowsHigh:
 				return "HIGH QUALITY";
-			case 4:
+			case (int)Qualities.ShadowsHighest:
 				return "BEST QUALITY";
 			default:
 				return "ERROR";
@@ -653,7 +653,7 @@ public class QualityManager
 	public static bool DoesNextBrightnessLevelExist()
 	{
 		// The limit of 3 is the index of Higher, the last Brightnesses value.
-		if(SettingsManager.Settings.GetBrightnessInt() < 3)
+		if(SettingsManager.Settings.GetBrightnessInt() < (int)Brightnesses.Higher)
 		{
 			return true;
 		}

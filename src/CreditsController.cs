@@ -148,12 +148,12 @@ public class CreditsController : MonoBehaviour
 		CreditsSectionContainer nexactiveCreditsSection = creditsSectionPool.Fetch(Vector3.zero, Quaternion.identity);
 		
 		
-		// True when the section has a title, despite the name; only titled sections get the
+		// True when the section has a title; only titled sections get the
 		// 30-unit header gap.
-		bool blankHeader = creditsData.Sections[creditsSectionIndex].Title != string.Empty;
+		bool hasHeader = creditsData.Sections[creditsSectionIndex].Title != string.Empty;
 		
 		//	Move down for Header
-		if(blankHeader) yPos -= 30;
+		if(hasHeader) yPos -= 30;
 		
 		//Position the top of the credits section container
 		RectTransform rt = nexactiveCreditsSection.GetComponent<RectTransform>();

@@ -73,7 +73,7 @@ public class CreditsController : MonoBehaviour
 		activeCreditsSections.Clear();
 		
 		// Zero speed makes the next run ease back up from rest instead of jumping to full speed.
-		scrollSpeed = 0;
+		scrollSpeed = STARTING_SCROLL_SPEED;
 	}
 	
 	void Setup()

@@ -60,13 +60,13 @@ class SteamManager : MonoBehaviour
 		if (!Packsize.Test())
 		{
 			// warning to broadcast if Packsize fails
-			Debug.LogError("[Steamworks.NET] Packsize Test returned false, the wrong version of Steamworks.NET is being run in this platform.", (UnityEngine.Object)this);
+			Debug.LogError("[Steamworks.NET] Packsize Test returned false, the wrong version of Steamworks.NET is being run in this platform.", this);
 		}
 
 		if (!DllCheck.Test())
 		{
 			// if the wrong DLL is being used, notifies user
-			Debug.LogError("[Steamworks.NET] DllCheck Test returned false, One or more of the Steamworks binaries seems to be the wrong version.", (UnityEngine.Object)this);
+			Debug.LogError("[Steamworks.NET] DllCheck Test returned false, One or more of the Steamworks binaries seems to be the wrong version.", this);
 		}
 
 		try {
@@ -94,7 +94,7 @@ class SteamManager : MonoBehaviour
 		if (!m_bInitialized)
 		{
 			// Keeps status of steam connection
-			Debug.LogError("[Steamworks.NET] SteamAPI_Init() failed. Refer to Valve's documentation or the comment above this line for more information.", (UnityEngine.Object)this);
+			Debug.LogError("[Steamworks.NET] SteamAPI_Init() failed. Refer to Valve's documentation or the comment above this line for more information.", this);
 
 			return;
 		}

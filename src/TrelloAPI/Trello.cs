@@ -43,12 +43,12 @@ namespace TrelloAPI
         public static string ParseGetListIDByNameFromAllLists(string response, string listName)
         {
             Dictionary<string, object> jsonNode = MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
-            List<object> premiumFeaturesArray = jsonNode["lists"] as List<object>;
+            List<object> lists = jsonNode["lists"] as List<object>;
             Dictionary<string, object> itemDict;
             string listID = string.Empty;
             // Expects a "lists" array whose entries all carry "name", "closed" and "id". Returns
             // an empty string when no open list has this name.
-            foreach (object item in premiumFeaturesArray)
+            foreach (object item in lists)
             {
                 itemDict = item as Dictionary<string, object>;
                 // With duplicate list names the loop keeps going, so the last open match wins. A
@@ -68,10 +68,10 @@ namespace TrelloAPI
         public static string[] ParseGetAllListNamesFromLists(string response)
         {
             Dictionary<string, object> jsonNode = MiniJSON.Json.Deserialize(response) as Dictionary<string, object>;
-            List<object> premiumFeaturesArray = jsonNode["lists"] as List<object>;
+            List<object> lists = jsonNode["lists"] as List<object>;
             Dictionary<string, object> itemDict;
             List<string> listNames = new List<string>();
-            foreach (object item in premiumFeaturesArray)
+            foreach (object item in lists)
             {
                 itemDict = item as Dictionary<string, object>;
                 // Closed lists are skipped, and the names keep the order of the reply.

@@ -167,14 +167,14 @@ namespace TrelloAPI
 
         public static WWWForm BuildFormCreateCard(string listID, string cardName, string cardDescription)
         {
-            WWWForm changeCurrentUserJson = new WWWForm();
-            changeCurrentUserJson.AddField("name", cardName);
-            changeCurrentUserJson.AddField("desc", cardDescription);
+            WWWForm form = new WWWForm();
+            form.AddField("name", cardName);
+            form.AddField("desc", cardDescription);
             // "due" and "urlSource" are sent as empty fields rather than left out.
-            changeCurrentUserJson.AddField("due", string.Empty);
-            changeCurrentUserJson.AddField("idList", listID);
-            changeCurrentUserJson.AddField("urlSource", string.Empty);
-            return changeCurrentUserJson;
+            form.AddField("due", string.Empty);
+            form.AddField("idList", listID);
+            form.AddField("urlSource", string.Empty);
+            return form;
         }
 
         //https://api.trello.com/1/cards/[cardID]/attachments?key=[yourKey]&token=[yourToken]
@@ -185,8 +185,8 @@ namespace TrelloAPI
 
         public static WWWForm BuildFormPostAttachment(string filePath,string fileName, string mimeType)
         {
-            WWWForm changeCurrentUserJson = new WWWForm();
-            changeCurrentUserJson.AddField("mimeType", mimeType);
+            WWWForm form = new WWWForm();
+            form.AddField("mimeType", mimeType);
 
             // When the file is absent, the form carries only the mimeType field and no file part.
             if (System.IO.File.Exists(filePath))
@@ -199,10 +199,10 @@ namespace TrelloAPI
 
                 // The whole file is read into memory in one call, and ReadBytes takes its count as
                 // an int.
-                changeCurrentUserJson.AddBinaryData("file", binaryReader.ReadBytes((int)binaryReader.BaseStream.Length), fileName);
+                form.AddBinaryData("file", binaryReader.ReadBytes((int)binaryReader.BaseStream.Length), fileName);
                 fileStream.Close();
             }
-            return changeCurrentUserJson;
+            return form;
         }
 
         //https://api.trello.com/1/cards/[cardIDOrShortlink]/attachments/[idAttachment]?key=[yourKey][token=[yourToken]]

@@ -223,14 +223,14 @@ public class TrelloController : MonoBehaviour
 					// This handler stacks on top of AddAttachmentComplete, which
 					// AddAttachmentToCard subscribes, so both run when the upload ends.
 					htmlLoader.LoadComplete += SaveStateAttachmentComplete;
-					string filePath = "DyscourseSave.xml";
+					string fileName = "DyscourseSave.xml";
 					string mimeType = "application/xml";
 					// Any save path not ending in "xml" is sent as a binary attachment.
 					if(!tempSaveStateAttachmentFilePath.EndsWith("xml")){
-						filePath = "DyscourseSave.save";
+						fileName = "DyscourseSave.save";
 						mimeType = "application/octet-stream";
 					}
-					AddAttachmentToCard(cardID, tempSaveStateAttachmentFilePath, filePath, mimeType);
+					AddAttachmentToCard(cardID, tempSaveStateAttachmentFilePath, fileName, mimeType);
 				}
 				else if(tempScreenshotAttachmentFilePath != string.Empty)
 					AttachScreenshot();
@@ -246,14 +246,14 @@ public class TrelloController : MonoBehaviour
 		}
 	}
 
-	public void AddAttachmentToCard(string cardID, string attachmentFilePath, string filePath, string mimeType)
+	public void AddAttachmentToCard(string cardID, string attachmentFilePath, string fileName, string mimeType)
 	{
 		Debug.Log("Adding Attachment:" + cardID + ", " + attachmentFilePath);
 		// Always subscribed here, so every attachment, screenshot included, also runs
 		// AddAttachmentComplete and its temp save delete.
 		htmlLoader.LoadComplete += AddAttachmentComplete;
 		string URL = Trello.BuildPostAttachmentURL(cardID, trelloKey, trelloToken);
-		WWWForm form = Trello.BuildFormPostAttachment(attachmentFilePath, filePath, mimeType);
+		WWWForm form = Trello.BuildFormPostAttachment(attachmentFilePath, fileName, mimeType);
 		htmlLoader.Load(URL, form);
 	}
 
@@ -305,23 +305,23 @@ public class TrelloController : MonoBehaviour
 		string ext = tempScreenshotAttachmentFilePath.Substring(tempScreenshotAttachmentFilePath.LastIndexOf(".")+1);
 		Debug.Log("Extension:" + ext);
 		string mimeType = string.Empty;
-		string filePath = "Screenshot.";
+		string fileName = "Screenshot.";
 		// Compared case-sensitively, so "PNG" or "jpeg" take the fallback branch.
 		if(ext == "png"){
 			mimeType = "image/png";
-			filePath += "png";
+			fileName += "png";
 		}
 		else if(ext == "jpg"){
 			mimeType = "image/jpg";
-			filePath += "jpg";
+			fileName += "jpg";
 		}
 		else{
 			Debug.LogError("Unknown Mimetype:" + ext);
 			mimeType = "image/png";
-			filePath += "png";
+			fileName += "png";
 		}
 
-		AddAttachmentToCard(tempCardID, tempScreenshotAttachmentFilePath, filePath, mimeType);
+		AddAttachmentToCard(tempCardID, tempScreenshotAttachmentFilePath, fileName, mimeType);
 	}
 
 	private void ScreenshotAttachmentComplete()

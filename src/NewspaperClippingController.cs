@@ -93,14 +93,14 @@ public class NewspaperClippingController : MonoBehaviour
         ///Check to see if there's a rescue image
         if(GameLogic.newspaperClippingEndingCapture != null)
         {
-            var top = GameLogic.newspaperClippingEndingCapture;                
+            var capture = GameLogic.newspaperClippingEndingCapture;                
 
-            rescueNewspaperClippingRawImage.texture = top;
+            rescueNewspaperClippingRawImage.texture = capture;
             var imageRectTransform = rescueNewspaperClippingRawImage.GetComponent<RectTransform>();
             var clippingWidth = imageRectTransform.sizeDelta.x;
             // Keeps the capture's aspect ratio at the image's fixed width, e.g. a 1920x1080
             // capture in a 700-wide slot gives 1080 * (700 / 1920) = 393.75 high.
-            var normalizedHeight = top.height * (clippingWidth/top.width);
+            var normalizedHeight = capture.height * (clippingWidth/capture.width);
             Debug.Log("ModifiedTextureHeight:" + normalizedHeight + "CamWidth:" + primaryCamera.pixelWidth + ", CamHeight:" + primaryCamera.pixelHeight);
             imageRectTransform.sizeDelta = new Vector2(clippingWidth, normalizedHeight);
             isLoadingFromGame = true;

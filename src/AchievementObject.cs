@@ -81,7 +81,7 @@ public class AchievementObject
     public void ParseOutVariableNamesFromConditionals()
     {
         int startIndex = 0;
-        int sringStartIndex;
+        int nameEndIndex;
         string variableName = string.Empty;
         conditionalVariableNames.Clear();
 
@@ -94,14 +94,14 @@ public class AchievementObject
 
             // 10 == length to: Variable[@
             startIndex += 10;
-            sringStartIndex = conditional.IndexOf('"', startIndex);
+            nameEndIndex = conditional.IndexOf('"', startIndex);
             // A name with no closing quote is logged and the search moves on from after its
             // prefix.
-            if (sringStartIndex > 0)
+            if (nameEndIndex > 0)
             {
-                variableName = conditional.Substring(startIndex, sringStartIndex - startIndex);
+                variableName = conditional.Substring(startIndex, nameEndIndex - startIndex);
                 conditionalVariableNames.Add(variableName);
-                startIndex = sringStartIndex;
+                startIndex = nameEndIndex;
             }
             else
             {

@@ -30,7 +30,7 @@ public class LoadNewspaperClippingData
     {
         try 
         {
-            XmlSerializer dialogSerializer = new XmlSerializer(typeof(NewspaperClippingData));
+            XmlSerializer serializer = new XmlSerializer(typeof(NewspaperClippingData));
 
 			var foldertoUse = Path.GetDirectoryName(filePath);
 
@@ -45,7 +45,7 @@ public class LoadNewspaperClippingData
 
             using (StreamWriter writer = new StreamWriter(fs, System.Text.Encoding.UTF8 ))
             {
-                dialogSerializer.Serialize(writer, data);
+                serializer.Serialize(writer, data);
             }
 
             fs.Close();

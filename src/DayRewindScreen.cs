@@ -279,10 +279,10 @@ public class DayRewindScreen : MenuScreen
 			btns.Add(dnbh);
 		}
 
-		Vector3 lastBtnLocalPos = dayNumGroup.transform.localPosition;
+		Vector3 groupLocalPos = dayNumGroup.transform.localPosition;
 		// Shifts the row left by half its width to centre it, e.g. by 110 for 4 saved days.
-		lastBtnLocalPos.x -= tmpTotalPosXOffset/2;
-		dayNumGroup.transform.localPosition = lastBtnLocalPos;
+		groupLocalPos.x -= tmpTotalPosXOffset/2;
+		dayNumGroup.transform.localPosition = groupLocalPos;
 
 		storedScreenManager.inputMod.SelectButton(tmpDayNumBtn);
 

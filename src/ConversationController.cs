@@ -523,7 +523,7 @@ public class ConversationController
 		}
 
 		//Check to see if there were any differing priorities:
-		//This list is used to set priorities of which choices should be the one's that are734 used based on the overall condition of statements check out the user
+		//This list is used to set priorities of which choices should be the one's that are used based on the overall condition of statements check out the user
 		//manual for a better explanation.
 		DialogEntryObject.ConditionPriorityType priorityLvl = DialogEntryObject.ConditionPriorityType.Unknown;
 		bool hasDifferingPriorities = false;
